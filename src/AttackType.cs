@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum AttackType {
+	Player,
+	Window,
+	Special,
+	Pound,
+	DontInit
+}

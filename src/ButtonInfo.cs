@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ButtonInfo
+{
+    public string name;
+    public bool consumed;
+
+}

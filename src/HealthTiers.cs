@@ -1,0 +1,32 @@
+/*
+ * Maps the current health fraction to a tier index, using thresholds given as percentages in
+ * tiers.
+ */
+using UnityEngine;
+
+[RequireComponent(typeof(Health))] 
+public class HealthTiers : MonoBehaviour {
+
+  [SerializeField]
+  float[] tiers;
+  Health health;
+
+	void Start () {
+    health = GetComponent<Health>();
+	}
+  // Check all the teirs and see what the current number is. Return that number.
+  public int Tier {
+    get {
+      float currentHealth = health.HP / health.max_hp;
+      for (int i = 0; i < tiers.Length; i++) 
+      {
+        // With tiers {75, 50} and 60% health, index 0 fails and index 1 passes, returning 0;
+        // health below every threshold returns tiers.Length - 1.
+        if (currentHealth > tiers[i] / 100.0f)
+          return i - 1;
+      }
+      
+      return tiers.Length - 1;
+    }
+  }
+}

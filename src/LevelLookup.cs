@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LevelLookup : MonoBehaviour {
+
+	void Awake () 
+    {
+        Static.LevelLookup = this;
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class LoadLevelOnStart : MonoBehaviour
+{
+	public string level;
+    public int night=1;
+
+	void Start ()
+	{
+        if(!Static.Loader.Loaded)
+        {
+            Debug.Log("Force loading level");
+            foreach(var o in FindObjectsOfType(typeof(MonoBehaviour)))
+            {
+                var c = o as MonoBehaviour;
+                if(c!=null && c.transform.root.name != "Abstract")
+                    Destroy(((MonoBehaviour)o).gameObject);
+            }
+        }
+	}
+}

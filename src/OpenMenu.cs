@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class OpenMenu : MonoBehaviour
+{
+	public BrilarelCleaningTool mop;
+	public BrilarelCleaningTool vacuum;
+	public BrilarelCleaningTool roomba;
+
+
+	LayoutContainer testMenu;
+
+	// Use this for initialization
+	void Start()
+	{
+		testMenu = GetComponent<LayoutContainer>();
+
+		var tapped = testMenu["Play Button"].Taps();
+		tapped.Consume(PlayButtonClicked);
+	}
+
+	void PlayButtonClicked(InputEvent tapped)
+	{
+		Application.LoadLevel("Main Scene");
+	}
+
+	void OnGUI()
+	{
+		GUI.depth = -10;
+		GUILayout.BeginArea(new Rect(Screen.width / 3, 2 * Screen.height / 3, Screen.width / 3, Screen.height / 3));
+		
+		GUILayout.BeginHorizontal();
+		GUILayout.EndHorizontal();
+		GUILayout.EndArea();
+	}
+
+
+}

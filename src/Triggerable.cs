@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface Triggerable
+{
+	bool Triggered();
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Wall : MonoBehaviour {
+	void Awake() {
+		this.gameObject.layer = LayerMask.NameToLayer("Wall");
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class WorldProgress
+{
+	
+	public string id;
+	
+	public Dictionary<string,LevelProgress> 	levels = new Dictionary<string, LevelProgress>();
+	
+	public WorldProgress ()
+	{
+
+	}	
+	
+	public WorldProgress(string id){
+		this.id = id;
+	}
+
+	public LevelProgress GetLevel(string level){
+		
+		if(levels.ContainsKey(level)){
+			return levels[level.ToLower().Trim()];
+		}
+		return null;
+	}	
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Linq;
+
+public class ZombieNearNotifier : MonoBehaviour {
+
+	ZombieSpawner spawner;
+	public EnemyViewer viewer;
+
+	public float minDistance = 6;
+
+	// Use this for initialization
+	void Start () {
+		spawner = GetComponent<ZombieSpawner>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		var zombies = spawner.Zombies.Where(z => z && z.transform.position.magnitude < minDistance);
+		foreach (var z in zombies) {
+			var stype = z.GetComponent<Enemy>().spawnType;
+			viewer.StartAnimating(stype);
+			Static.Events.ZombieNearHouse.OnNext(z.GetComponent<Enemy>());
+		}
+	}
+}
