@@ -1,6 +1,6 @@
 /*
  * Extensions that gather disposables in a list and release them together, plus shorthands for
- * pair-valued streams and for signal streams that carry the payload-less type _.
+ * pair-valued streams and for signal streams that carry the payload-less type _ or Rx's Unit.
  */
 using System;
 using System.Collections.Generic;
@@ -59,6 +59,16 @@ public static partial class ReactiveExt
 	}
 
 	public static IDisposable Subscribe(this IObservable<_> self, Action act) 
+	{
+		return self.Subscribe(_ => act());
+	}
+
+	public static void OnNext (this IObserver<Unit> self)
+	{
+		self.OnNext (Unit.Default);
+	}
+
+	public static IDisposable Subscribe(this IObservable<Unit> self, Action act) 
 	{
 		return self.Subscribe(_ => act());
 	}

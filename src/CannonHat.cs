@@ -130,15 +130,15 @@ public class CannonHat : Mount
                 {
                     window = hit.collider.transform.root.GetComponent<Window>();
                 }
-                wall = Nearest(hit.collider.GetComponent<Wall>(), wall);
-                enemy = Nearest(hit.collider.GetComponent<Enemy>(), enemy);
+                wall = Nearest<Wall>(hit.collider.GetComponent<Wall>(), wall);
+                enemy = Nearest<Enemy>(hit.collider.GetComponent<Enemy>(), enemy);
             }
 
             if (!enemy) return false;
 
             if (enemy.IsInside())
             {
-                if (enemy && Nearest(enemy, wall))
+                if (enemy && Nearest(enemy, wall) == enemy)
                 {
                     FireAt(enemy.transform.position);
                     return true;
@@ -157,13 +157,13 @@ public class CannonHat : Mount
     {
         if (x == null) return y;
         if (y == null ) return x;
-        return (x.transform.position - transform.position).sqrMagnitude > (y.transform.position - transform.position).sqrMagnitude ? x : y;
+        return (x.transform.position - transform.position).sqrMagnitude < (y.transform.position - transform.position).sqrMagnitude ? x : y;
     }
     private Component Nearest<T,F>(T x, F y) where T : Component where F : Component
     {
         if (x == null) return y;
         if (y == null) return x;
-        return (x.transform.position - transform.position).sqrMagnitude > (y.transform.position - transform.position).sqrMagnitude ? (Component)x : y;
+        return (x.transform.position - transform.position).sqrMagnitude < (y.transform.position - transform.position).sqrMagnitude ? (Component)x : y;
     }
 
     private void FireAt(Vector3 target)

@@ -229,7 +229,7 @@ public class Grenade : MonoBehaviour
 	protected virtual IEnumerator FadeOut ()
 	{
 		//get colors to lerp to
-		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>().Where(r => r.material.HasProperty("_Color")).ToArray();
 		List<Color> colors = new List<Color>();
 		
 		foreach (MeshRenderer r in renderers)
@@ -256,14 +256,14 @@ public class Grenade : MonoBehaviour
 		while (t > 0)
 		{
 			//don't want to bust the fading loop with dividing by zero :(
-			if (time == 0)
+			if (type.data.fadeOutTime == 0)
 			{
 				break;
 			}
 			
 			t -= Time.deltaTime;
 			
-			float u = t/time;
+			float u = t/type.data.fadeOutTime;
 
 			int i = 0;
 			foreach (MeshRenderer renderer in renderers)

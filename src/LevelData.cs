@@ -106,7 +106,7 @@ public class LevelData : MonoBehaviour {
     
     inside_marker = level_geometry.SearchByName(playerSpawn).First().transform;
 
-    if (Static.CurrentLevel.level_data.type == LevelType.Regular)
+    if (Static.CurrentLevel.level_data.type == LevelType.Normal)
     {
       // this doesn't have to exist on boss levels
       Transform important_object = level_geometry.SearchByName(importantObject).First().transform;

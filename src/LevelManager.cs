@@ -48,6 +48,8 @@ public class LevelManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        // The clock runs from the start of the night.
+        disposables.Add(Static.Events.LevelStarted.Subscribe(() => Pause(false)));
     }
 
     void Start()
@@ -55,7 +57,7 @@ public class LevelManager : MonoBehaviour
         if (!Static.Loader.Loaded)
             return;
 
-        if (Static.CurrentLevel.level_data.type == LevelData.LevelType.night)
+        if (Static.CurrentLevel.level_data.type == LevelType.Normal)
         {
             nightLengthInSeconds = Static.CurrentLevel.Night.spawn_data.nightLength;
         }
@@ -85,7 +87,7 @@ public class LevelManager : MonoBehaviour
 		if (!Static.Player || Static.Pause.Paused || levelPaused) return;
         timeEllapsedThisLevel += Time.deltaTime * speedMultiplier;
 
-		if (Static.Player && timeEllapsedThisLevel > nightLengthInSeconds && Static.CurrentLevel.level_data.type == LevelData.LevelType.night)
+		if (Static.Player && timeEllapsedThisLevel > nightLengthInSeconds && Static.CurrentLevel.level_data.type == LevelType.Normal)
         {
             ClockReachedFull();
             return;

@@ -51,6 +51,7 @@ public class Menu_Win_Screen : MonoBehaviour
 
 		levelData = Static.GameProgress.CurrentLevelProgress();
 		levelWasComplete = levelData.storyComplete;
+		NightStats nightPlayed = levelData.nights[levelData.currentNightIndex];
 		Static.GameProgress.HandleLevelEnd(levelData, starType);
 		
 		if(Static.GameNavigator.CurrentLevel == "zwendgame")
@@ -113,7 +114,7 @@ public class Menu_Win_Screen : MonoBehaviour
 		Static.GameProgress.AddCurency(currencyPayout);
 		
 		layout.layout["TotalCoinsInput"].State.OverrideText = "" + currencyPayout;
-		Static.GameProgress.CurrentLevelProgress().SubmitScore(score);
+		nightPlayed.SubmitScore(score);
 	}
 
 	void OnDestroy()

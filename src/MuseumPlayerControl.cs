@@ -26,7 +26,7 @@ public class MuseumPlayerControl : MonoBehaviour
     	if(canMove)
 		{
 			NavMesh mesh = Static.NavMeshDispenser.mesh;
-			if(mesh.GetTriangleIDWithPoint(position, movement.radius) > 0)
+			if(mesh.GetTriangleIDWithPoint(position, movement.radius) >= 0)
 				movement.Target = position;
 		}
     }

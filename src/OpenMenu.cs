@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class OpenMenu : MonoBehaviour
 {
-	public BrilarelCleaningTool mop;
-	public BrilarelCleaningTool vacuum;
-	public BrilarelCleaningTool roomba;
+	public XoobisCleaningTool mop;
+	public XoobisCleaningTool vacuum;
+	public XoobisCleaningTool roomba;
 
 
 	LayoutContainer testMenu;

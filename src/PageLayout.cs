@@ -427,7 +427,7 @@ public class PageLayout : ScriptableObject, IDisposable, IEnumerable<PageLayout.
         {
             www = new WWW("jar:file://" + Application.dataPath + "!/assets/" + this.name + "_" + target.ToString() + ".bundle");
         }
-		else if (Static.PlatformMap.Current == PlatformMap.PlatformType.Desktop)
+		else if (Static.PlatformMap.Current == Target_Platform.desktop)
         {
             www = new WWW("file://" + Application.dataPath.Replace(" ","%20") + "/AndroidEditor/Bundles/" + this.name + "_" + target.ToString() + ".bundle");
         }

@@ -183,7 +183,7 @@ public class Shotgun : UsableItem,IHUDRegistrant {
 		gun_model.transform.parent = parent;
 		
 		// Setup state activator
-		move_state_activator.GameObject = gun_model;
+		move_state_activator.gameobject = gun_model;
 		// Activate/Deactivate the gun when on/off state
 		tool_state.Enter += Enter;
 		tool_state.Exit += Exit;

@@ -422,7 +422,7 @@ public class Store : MonoBehaviour
 		
 		Debug.Log("BUY VC: " + Static.MicroTransactions.state + ", " + currentCoins + ", " + showPopUp);
 		
-		if(Static.MicroTransactions.state == TransactionState.Idle && currentCoins != null && showPopUp)
+		if(Static.MicroTransactions.state == TransactionState.None && currentCoins != null && showPopUp)
 		{
 			
 			var parameters = new Dictionary<string, string>();
@@ -513,7 +513,7 @@ public class Store : MonoBehaviour
 	
 	public void Clicked_VC(int i)
 	{
-		if(showPopUp && Static.MicroTransactions.state == TransactionState.Idle)
+		if(showPopUp && Static.MicroTransactions.state == TransactionState.None)
 		{
 			Static.SoundMaster.PlaySFX(playSound);
 			currentItem = null;

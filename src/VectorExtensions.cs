@@ -35,7 +35,7 @@ public static class VectorExtensions
 		return Vector3.Exclude (excluded, self);
 	}
 
-	public static float XZDistance (Vector3 a, Vector3 b)
+	public static float XZDistance (this Vector3 a, Vector3 b)
 	{
 		float dx = a.x - b.x;
 		float dy = a.z - b.z;

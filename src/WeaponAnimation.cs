@@ -105,7 +105,7 @@ public class WeaponAnimation : MonoBehaviour
         last_attack = Time.time;
 
         var type = Static.AnimationTypes;
-        var names = attackType == AttackType.Normal ? type.attack :
+        var names = attackType == AttackType.Player ? type.attack :
             attackType == AttackType.Window ? type.attackWindow :
             attackType == AttackType.Special ? type.specialAttack :
             attackType == AttackType.Pound ? type.poundAttack :

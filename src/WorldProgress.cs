@@ -20,7 +20,7 @@ public class WorldProgress
 
 	public LevelProgress GetLevel(string level){
 		
-		if(levels.ContainsKey(level)){
+		if(levels.ContainsKey(level.ToLower().Trim())){
 			return levels[level.ToLower().Trim()];
 		}
 		return null;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using System.Reactive.Linq;
 using System.Collections.Generic;
@@ -35,7 +36,7 @@ public class ZombieAttract : MonoBehaviour {
 		}
 	}
 
-	void HandleObstacle(System.Reactive.IObservable<Collider> collider) {
+	void HandleObstacle(IObservable<Collider> collider) {
 		Enemy enemy = null;
 		AI ai = null;
 		collider.Subscribe(c => {

@@ -1,0 +1,39 @@
+// The scenes of the game, written as code: what each scene file would hold. The engine calls a builder when
+// the game loads the scene of that name.
+using UnityEngine;
+using UnityEngine.Headless;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		public static void Register()
+		{
+			Engine.RegisterScene("Unloader", () =>
+			{
+				new GameObject("Unloader", typeof(Unloader));
+				LoadingBar();
+			});
+			Engine.RegisterScene("LevelLoader", () => new GameObject("LevelLoader", typeof(NextPartLoader)));
+			Engine.RegisterScene("NarrativeLoader", () => new GameObject("NarrativeLoader", typeof(NarrativeLoader)));
+			Engine.RegisterScene("AssetLoader", () => new GameObject("AssetLoader", typeof(AssetLoader)));
+			Engine.RegisterScene("nicevilleworld", () => Services());
+			Engine.RegisterScene("museum", () => Services());
+			Engine.RegisterScene("Main Scene", () => Services());
+			Engine.RegisterScene("StoreScene", () => Services());
+		}
+
+		static void LoadingBar()
+		{
+			var bar = new GameObject("Loading Bar").AddComponent<global::LoadingBar>();
+			bar.Hourglass = Placeholder("Hourglass", 512, 512);
+			bar.loading_background = Placeholder("loading_background", Screen.width, Screen.height);
+		}
+
+		/// <summary>A blank texture standing for the art.</summary>
+		public static Texture2D Placeholder(string name, int width, int height)
+		{
+			return new Texture2D(width, height) { name = name };
+		}
+	}
+}

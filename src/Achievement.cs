@@ -1,0 +1,10 @@
+/*
+ * An achievement as the achievement services know it (only Crystal's id is kept).
+ */
+using System;
+
+[Serializable]
+public class Achievement
+{
+	public string crystalID;
+}

@@ -1,0 +1,6 @@
+/*
+ * The other name of XoobisCleaningTool: the code uses that one.
+ */
+public class BrilarelCleaningTool : XoobisCleaningTool
+{
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class StringSoundPair
+{
+	public string layoutClipName;
+	public AudioClip soundEffect;
+}

@@ -1,0 +1,54 @@
+using Xunit;
+
+public class NavigationTests
+{
+	[Fact]
+	public void ForwardAndBackLoadTheRightChainsAndKeepTheSteps()
+	{
+		using var run = new Run().Boot();
+		var navigator = Static.GameNavigator;
+		navigator.CurrentWorld = "nicevilleworld";
+		navigator.CurrentLevel = "diner";
+		run.Loaded();
+
+		navigator.Forward(Transition.Level);
+		run.Frames(10);
+		Assert.Equal(new[] { "Unloader", "LevelLoader", "NarrativeLoader", "AssetLoader", "Main Scene" }, run.Loaded());
+		Assert.Equal("Main Scene", navigator.currentStep.scene);
+
+		navigator.Forward(Transition.Store);
+		run.Frames(10);
+		Assert.Equal(new[] { "Unloader", "AssetLoader", "StoreScene" }, run.Loaded());
+		Assert.Equal("diner", navigator.previousStep.level);
+		Assert.Equal("Main Scene", navigator.previousStep.scene);
+
+		navigator.Forward(Transition.Overworld);
+		run.Frames(10);
+		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
+		Assert.Equal("StoreScene", navigator.previousStep.scene);
+
+		navigator.Forward(Transition.Store);
+		run.Frames(10);
+		run.Loaded();
+		navigator.Back();
+		run.Frames(10);
+		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
+		Assert.Equal("nicevilleworld", navigator.currentStep.scene);
+		Assert.Equal("StoreScene", navigator.previousStep.scene);
+	}
+
+	[Fact]
+	public void TheCurrentLevelCarriesTheNightToBePlayed()
+	{
+		using var run = new Run().Boot();
+		Static.GameNavigator.CurrentLevel = "samurai";
+		var progress = Static.GameProgress.GetLevel("samurai");
+		progress.LevelComplete(StarType.Gold);
+
+		var level = Static.CurrentLevel;
+		Assert.Equal("samurai", level.level_data.levelName);
+		Assert.Same(level.level_data.nights[1], level.Night);
+		Assert.True(Static.GameNavigator.IsWorld("museum"));
+		Assert.False(Static.GameNavigator.HasLevelRequirements("samurai"));
+	}
+}
