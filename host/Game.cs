@@ -10,15 +10,16 @@ namespace Host
 	{
 		public const string FirstScene = "nicevilleworld";
 
-		public static void Boot(string prefsPath, TextWriter log)
+		public static void Boot(string prefsPath, TextWriter log, string firstScene = FirstScene)
 		{
 			Engine.Reset();
+			Application.dataPath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Assets");
 			LogSink.Lines.Clear();
 			LogSink.Echo = log != null;
 			if (log != null) LogSink.Out = log;
 			PlayerPrefs.FilePath = prefsPath;
 			Scenes.Register();
-			Engine.Load(FirstScene);
+			Engine.Load(firstScene);
 		}
 
 		public static void Quit()

@@ -11,12 +11,14 @@ namespace Host
 		{
 			string prefs = "playerprefs.json";
 			string script = null;
+			string scene = Game.FirstScene;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
+				else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 				else script = args[i];
 			}
-			Game.Boot(prefs, Console.Out);
+			Game.Boot(prefs, Console.Out, scene);
 			using (TextReader input = script == null ? Console.In : new StreamReader(script))
 			{
 				string line;

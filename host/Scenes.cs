@@ -17,11 +17,19 @@ namespace Host
 			Engine.RegisterScene("LevelLoader", () => new GameObject("LevelLoader", typeof(NextPartLoader)));
 			Engine.RegisterScene("NarrativeLoader", () => new GameObject("NarrativeLoader", typeof(NarrativeLoader)));
 			Engine.RegisterScene("AssetLoader", () => new GameObject("AssetLoader", typeof(AssetLoader)));
-			Engine.RegisterScene("nicevilleworld", () => Services());
-			Engine.RegisterScene("museum", () => Services());
-			Engine.RegisterScene("Main Scene", () => Services());
-			Engine.RegisterScene("StoreScene", () => Services());
+			foreach (var scene in new[] { "nicevilleworld", "museum", "Main Scene", "StoreScene" })
+				Engine.RegisterScene(scene, Services);
+			RegisterUi();
+			RegisterWorld();
+			RegisterLevel();
+			RegisterStore();
 		}
+
+		// Each part of the game registers its scenes in its own file.
+		static partial void RegisterUi();
+		static partial void RegisterWorld();
+		static partial void RegisterLevel();
+		static partial void RegisterStore();
 
 		static void LoadingBar()
 		{

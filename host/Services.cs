@@ -27,8 +27,27 @@ namespace Host
 			root.AddComponent<ScreenFlash>();
 			root.AddComponent<CameraShake>();
 			root.AddComponent<ISODistributorProtector>();
+			root.AddComponent<Inventory>();
+			root.AddComponent<TypesToPrefabs>();
+			root.AddComponent<AnimationTypes>();
+			root.AddComponent<MenuController>();
+			root.AddComponent<StoryManager>();
+			root.AddComponent<Credits>();
+			UiServices(root);
+			WorldServices(root);
+			LevelServices(root);
+			ItemServices(root);
+			StoreServices(root);
 			Object.DontDestroyOnLoad(root);
 		}
+
+		// Each part of the game sets up its services' data in its own file.
+		static partial void UiServices(GameObject root);
+		static partial void WorldServices(GameObject root);
+		static partial void LevelServices(GameObject root);
+		static partial void ItemServices(GameObject root);
+		static partial void StoreServices(GameObject root);
+		static partial void BuildLevel(XoobisLevel data);
 
 		static LevelSettings Settings()
 		{
@@ -64,6 +83,7 @@ namespace Host
 			data.name = data.levelName = id;
 			data.type = id == "zwendgame" ? LevelType.Boss : LevelType.Normal;
 			data.nights = new[] { new Night { spawn_data = ScriptableObject.CreateInstance<SpawnData>() }, new Night { spawn_data = ScriptableObject.CreateInstance<SpawnData>() }, new Night { spawn_data = ScriptableObject.CreateInstance<SpawnData>() } };
+			BuildLevel(data);
 			return new LevelInfo { id = id, requiredItem = requiredItem, level_data = data };
 		}
 	}

@@ -34,12 +34,13 @@ namespace UnityEngine
 
 		public string text { get { return bytes != null ? Encoding.UTF8.GetString(bytes) : ""; } }
 
-		/// <summary>The bundle the registry makes for this url (made once); null for anything else.</summary>
+		/// <summary>The bundle the registry makes for this url, or the bundle file read (made once); null for anything else.</summary>
 		public AssetBundle assetBundle
 		{
 			get
 			{
 				if (!bundleMade && makeBundle != null) bundle = makeBundle();
+				else if (!bundleMade && bytes != null && url.EndsWith(".bundle")) bundle = AssetFile.Read(text);
 				bundleMade = true;
 				return bundle;
 			}

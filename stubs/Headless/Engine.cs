@@ -55,6 +55,8 @@ namespace UnityEngine.Headless
 			Time.frameCount = 0;
 			Time.timeScale = 1;
 			Application.loadedLevelName = "";
+			Physics.Reset();
+			Input.Reset();
 		}
 
 		public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => g); }
