@@ -37,6 +37,8 @@ namespace Host
 			WorldServices(root);
 			LevelServices(root);
 			ItemServices(root);
+			WeaponServices(root);
+			ZombieServices(root);
 			StoreServices(root);
 			Object.DontDestroyOnLoad(root);
 		}
@@ -46,6 +48,8 @@ namespace Host
 		static partial void WorldServices(GameObject root);
 		static partial void LevelServices(GameObject root);
 		static partial void ItemServices(GameObject root);
+		static partial void WeaponServices(GameObject root);
+		static partial void ZombieServices(GameObject root);
 		static partial void StoreServices(GameObject root);
 		static partial void BuildLevel(XoobisLevel data);
 

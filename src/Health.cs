@@ -1,8 +1,9 @@
 /*
  * Hit points of a zombie, the player, boards, goo, a turret or the protected object. DealDamage
  * first lets every DamageModifiers handler change the hit (even once dead, so a turret can take
- * the blows meant for broken boards), then takes the amount off and raises Hit, and Died once when
- * HP reaches 0. HP is max_hp until first changed, so a spawner may set max_hp after Awake.
+ * the blows meant for broken boards), then takes the amount off and raises Hit, or Died (once) for
+ * the blow that takes HP to 0, so a debuffed zombie's killing blow leaves its corpse. HP is max_hp
+ * until first changed, so a spawner may set max_hp after Awake.
  */
 using System;
 using UnityEngine;
@@ -40,11 +41,10 @@ public class Health : MonoBehaviour
 			return;
 
 		HP = Mathf.Max(0, HP - info.amount);
-		if (Hit != null)
-			Hit(this, info);
-
 		if (HP <= 0)
 			Die(info);
+		else if (Hit != null)
+			Hit(this, info);
 	}
 
 	/// <summary>

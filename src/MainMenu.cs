@@ -74,6 +74,7 @@ public class MainMenu : MonoBehaviour
 		{
 			registeredLoad = true;
 			DisplayMainMenu();
+			mainMenu.AutoAnimateIn();
 		}
 	}
 

@@ -64,6 +64,8 @@ public class MenuController : MonoBehaviour
 	IEnumerator AnimateIn()
 	{
 		menuAnimating = true;
+		while (!bar.Loaded)
+			yield return null;
 		yield return bar.AnimateIn(ShownIds());
 		menuAnimating = false;
 	}

@@ -21,6 +21,7 @@ public class MicroTransactions : MonoBehaviour
 	
 
 	public void StartTransaction(BrilarelCoins coin) {
+		StartTransaction(coins.IndexOf(coin));
 	}
 	
 	void purchaseFailed(string error) {
@@ -36,13 +37,22 @@ public class MicroTransactions : MonoBehaviour
 	public void PingServer() {
 		Debug.Log("Getting microtransactions");
 		available = true;
+		BillingPlugin.checkBillingSupported();
 	}
 	
 	void OnEnable()
 	{
+		BillingPlugin.billingSupportedEvent += billingSupported;
+		BillingPlugin.purchaseSucceededEvent += purchaseSuccessful;
+		BillingPlugin.purchaseFailedEvent += purchaseFailed;
+		BillingPlugin.purchaseCancelledEvent += purchaseCancelled;
 	}
 	
 	void OnDisable() {
+		BillingPlugin.billingSupportedEvent -= billingSupported;
+		BillingPlugin.purchaseSucceededEvent -= purchaseSuccessful;
+		BillingPlugin.purchaseFailedEvent -= purchaseFailed;
+		BillingPlugin.purchaseCancelledEvent -= purchaseCancelled;
 	}
 
 	void Start()
@@ -59,6 +69,7 @@ public class MicroTransactions : MonoBehaviour
 		Debug.Log("buy that");
 		Debug.Log(coins[i].androidPurchaseID);
 		state = TransactionState.InProgress;
+		BillingPlugin.purchaseProduct(coins[i].androidPurchaseID);
 	}
 
 	public void StartTransaction(int i) {

@@ -18,6 +18,12 @@ public class OpenMenu : MonoBehaviour
 		tapped.Consume(PlayButtonClicked);
 	}
 
+	void Update()
+	{
+		if (!testMenu.Visible && testMenu.Loaded)
+			testMenu.AutoAnimateIn();
+	}
+
 	void PlayButtonClicked(InputEvent tapped)
 	{
 		Application.LoadLevel("Main Scene");

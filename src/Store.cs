@@ -879,6 +879,7 @@ public class Store : MonoBehaviour
 			}
 		}else
 		{
+			Clicked_Btn_5(null);
 			return;
 		}
 	}

@@ -75,6 +75,7 @@ public class TapjoyCurrency : MonoBehaviour
         {
             Debug.Log("Syncing");
             sync = false;
+            TapjoyPlugin.GetTapPoints(TapPointCountReceived);
         }
     }
 
@@ -97,6 +98,7 @@ public class TapjoyCurrency : MonoBehaviour
         Debug.Log("CUMULATIVE TRANSACTION: " + cumulativeTransaction);
         lastTapPush = Time.realtimeSinceStartup;
         
+        TapjoyPlugin.SyncTapPoints(syncAmount.Value, SyncSucceeded, SyncFailed);
     }
 
     public static void TapPointCountReceived(int amount)

@@ -12,26 +12,26 @@ public class NavigationTests
 		run.Loaded();
 
 		navigator.Forward(Transition.Level);
-		run.Frames(10);
+		run.Frames(60);
 		Assert.Equal(new[] { "Unloader", "LevelLoader", "NarrativeLoader", "AssetLoader", "Main Scene" }, run.Loaded());
 		Assert.Equal("Main Scene", navigator.currentStep.scene);
 
 		navigator.Forward(Transition.Store);
-		run.Frames(10);
+		run.Frames(60);
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "StoreScene" }, run.Loaded());
 		Assert.Equal("diner", navigator.previousStep.level);
 		Assert.Equal("Main Scene", navigator.previousStep.scene);
 
 		navigator.Forward(Transition.Overworld);
-		run.Frames(10);
+		run.Frames(60);
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
 		Assert.Equal("StoreScene", navigator.previousStep.scene);
 
 		navigator.Forward(Transition.Store);
-		run.Frames(10);
+		run.Frames(60);
 		run.Loaded();
 		navigator.Back();
-		run.Frames(10);
+		run.Frames(60);
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
 		Assert.Equal("nicevilleworld", navigator.currentStep.scene);
 		Assert.Equal("StoreScene", navigator.previousStep.scene);

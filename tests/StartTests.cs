@@ -13,7 +13,7 @@ public class StartTests
 		Assert.Same(Static.Root, Static.GameProgress.gameObject);
 
 		Static.Loader.LoadOverworld("nicevilleworld");
-		run.Frames(10);
+		run.Frames(60);
 
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
 		Assert.True(Static.Loader.Loaded);

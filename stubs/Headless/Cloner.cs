@@ -121,7 +121,7 @@ namespace UnityEngine.Headless
 				foreach (var item in list) copy.Add(Copy(item, map, depth + 1));
 				return copy;
 			}
-			var obj = Activator.CreateInstance(t, true);
+			var obj = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
 				foreach (var f in bt.GetFields(Fields))
 					if (!f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && Serializable(f.FieldType))

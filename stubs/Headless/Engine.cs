@@ -442,7 +442,7 @@ namespace UnityEngine.Headless
 		{
 			if (HasQuit) return;
 			Broadcast("OnApplicationQuit");
-			foreach (var go in objects.Where(g => g && g.transform.parent == null).ToList()) DestroyNow(go);
+			foreach (var go in objects.Where(g => g && g.transform.parent == null).Reverse().ToList()) DestroyNow(go);
 			HasQuit = true;
 		}
 	}

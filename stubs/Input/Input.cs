@@ -126,6 +126,7 @@ namespace UnityEngine
 					touching = true;
 					touch = new Touch { m_FingerId = 0, m_TapCount = 1, m_Phase = TouchPhase.Began, m_Position = FromGUI(e.point) };
 					touchFrameStart = touch.m_Position;
+					frameStartMouse = e.point; // a finger landing is no mouse movement (as a mouse moves there before it presses)
 					return Apply(new InputFeed.Fed { kind = InputFeed.Kind.MouseDown, point = e.point });
 				case InputFeed.Kind.TouchMove:
 					if (!touching || touch.m_Phase == TouchPhase.Ended) return true;
