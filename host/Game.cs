@@ -18,6 +18,9 @@ namespace Host
 			LogSink.Echo = log != null;
 			if (log != null) LogSink.Out = log;
 			PlayerPrefs.FilePath = prefsPath;
+			// The editor's copies of the bundles, which scene-placed layouts load, are the same files.
+			foreach (var bundle in Directory.GetFiles(System.IO.Path.Combine(Application.dataPath, "Bundles")))
+				AssetRegistry.MapFile("AndroidEditor/Bundles/" + System.IO.Path.GetFileName(bundle), bundle);
 			Scenes.Register();
 			Engine.Load(firstScene);
 		}

@@ -1,7 +1,7 @@
 // The UI part: the data of the UI services (the sprite manager the layouts copy, the menu button bar and its
 // tap sound), the two simple menu scenes "MainMenu" and "OpenMenu", and Layout/PlaceLayout, which place a
 // layout in a scene as a scene file would: a LayoutContainer with its PageLayout asset, taken from the layout's
-// bundle in Assets/AndroidEditor/Bundles (the bundle the container then loads its textures and fonts from).
+// bundle (the bundle the container then loads its textures and fonts from).
 using System.IO;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -44,13 +44,13 @@ namespace Host
 		/// an error logged if there is no such bundle).</summary>
 		public static PageLayout Layout(string name)
 		{
-			string path = System.IO.Path.Combine(Application.dataPath, "AndroidEditor", "Bundles", name + "_" + Target_Platform.desktop + ".bundle");
+			string path = System.IO.Path.Combine(Application.dataPath, "Bundles", name + "_" + Target_Platform.desktop + ".bundle");
 			if (!File.Exists(path))
 			{
 				Debug.LogError("No layout bundle " + path);
 				return null;
 			}
-			return (PageLayout)AssetFile.Read(File.ReadAllText(path)).Assets[name];
+			return (PageLayout)AssetFile.Read(File.ReadAllText(path), System.IO.Path.GetDirectoryName(path)).Assets[name];
 		}
 
 		/// <summary>Puts a LayoutContainer showing the layout on the object (it loads the bundle when it wakes).</summary>

@@ -373,6 +373,7 @@ namespace Host
 			static GameObject KillerPlant()
 			{
 				var mount = Mount<Mount>("Lucy Zombie Trap");
+				mount.secondsBetweenBursts = 0.4f;
 				var plant = mount.gameObject.AddComponent<global::KillerPlant>();
 				var animation = Clips(Model("Lucy", mount.topGun.gameObject, Vector3.zero), "idle", 1f, "attack_Meanie", 0.9f);
 				animation["idle"].clip.wrapMode = WrapMode.Loop;
@@ -430,6 +431,7 @@ namespace Host
 			static GameObject PlungerBomb()
 			{
 				var mount = Mount<Mount>("Plunger Bomb");
+				mount.secondsBetweenBursts = 0.5f;
 				var gun = mount.gameObject.AddComponent<PlungerBombGun>();
 				gun.top = mount.topGun;
 				Clips(Model("Launcher", mount.topGun.gameObject, Vector3.zero), "shoot", 0.4f);

@@ -333,6 +333,35 @@ public class ZombieTests
 		Assert.True(Static.GameNavigator.previousStep.wasSuccess);
 	}
 
+	// rules: a frost debuff stuns a zombie in its debuff and stun states and thaws it with half its health;
+	// the debuff flags of an archetype make it immune
+	[Fact]
+	public void AFrozenZombieStandsStillThenThawsHurtAndAnImmuneOneIsNotFrozen()
+	{
+		using var run = Night();
+		var frost = new GameObject("Frost Shell").AddComponent<DelayKill>();
+		var zombie = Spawn("Zombie", new Vector3(8.5f, 0, 0));
+		Kind("Flamie").debuffFlags.frost = true;
+		var immune = Spawn("Flamie", new Vector3(-8.5f, 0, 8));
+		run.Frames(30);
+		ZombieDebuffer.AddDebuff(new DebuffVictim(zombie, BulletType.Alt_Frost, frost));
+		ZombieDebuffer.AddDebuff(new DebuffVictim(immune, BulletType.Alt_Frost, frost));
+		run.Frames(2);
+		var stunned = zombie.transform.Find("States/Stunned").GetComponent<StateMachineState>();
+		Assert.True(stunned.Active);
+		Assert.False(immune.transform.Find("States/Stunned").GetComponent<StateMachineState>().Active);
+		Vector3 at = zombie.transform.position;
+		run.Frames(4 * 30);
+		Assert.Equal(at, zombie.transform.position);
+		Assert.Equal(60, zombie.GetComponent<Health>().HP);
+
+		run.Frames(2 * 30);
+		Assert.Equal(30, zombie.GetComponent<Health>().HP);
+		Assert.False(stunned.Active);
+		run.Frames(4 * 30);
+		Assert.NotEqual(at, zombie.transform.position);
+	}
+
 	// rules: a wave deals out its quantities, as many as it totals
 	[Fact]
 	public void AWaveDealsItsQuantitiesInAShuffledBagUpToItsTotal()

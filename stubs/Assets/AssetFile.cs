@@ -1,7 +1,9 @@
 // Stand-in for Unity's serialized asset format inside an AssetBundle file: the bundle is a JSON object of named
 // assets, each {"$type": "TypeName", field: value, ...}, read the way Unity deserializes: public and
 // [SerializeField] fields, [Serializable] classes, arrays and lists, enums by name, structs by their members,
-// and references to other assets of the file as {"$ref": "name"}.
+// and references to other assets of the file as {"$ref": "name"}. A bundle may name, under "$dependencies", asset
+// files beside it whose assets it shares (as bundles built with Unity's asset dependencies do); its references reach
+// those too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,18 +18,25 @@ namespace UnityEngine.Headless
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		public static AssetBundle Read(string json)
+		/// <summary>Reads a bundle file; folder is where the files it depends on lie.</summary>
+		public static AssetBundle Read(string json, string folder)
 		{
 			var bundle = new AssetBundle();
+			var known = new Dictionary<string, Object>();
 			using var doc = JsonDocument.Parse(json);
-			foreach (var entry in doc.RootElement.EnumerateObject())
+			if (doc.RootElement.TryGetProperty("$dependencies", out var dependencies))
+				foreach (var file in dependencies.EnumerateArray())
+					foreach (var shared in Read(System.IO.File.ReadAllText(System.IO.Path.Combine(folder, file.GetString())), folder).Assets)
+						known[shared.Key] = shared.Value;
+			var entries = doc.RootElement.EnumerateObject().Where(e => !e.Name.StartsWith("$")).ToList();
+			foreach (var entry in entries)
 			{
 				var asset = (Object)Create(entry.Value);
 				asset.name = entry.Name;
-				bundle.Assets[entry.Name] = asset;
+				bundle.Assets[entry.Name] = known[entry.Name] = asset;
 			}
-			foreach (var entry in doc.RootElement.EnumerateObject())
-				Fill(bundle.Assets[entry.Name], entry.Value, bundle);
+			foreach (var entry in entries)
+				Fill(bundle.Assets[entry.Name], entry.Value, known);
 			return bundle;
 		}
 
@@ -46,7 +55,7 @@ namespace UnityEngine.Headless
 				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
-		static void Fill(object target, JsonElement json, AssetBundle bundle)
+		static void Fill(object target, JsonElement json, Dictionary<string, Object> bundle)
 		{
 			var type = target.GetType();
 			foreach (var p in json.EnumerateObject())
@@ -66,7 +75,7 @@ namespace UnityEngine.Headless
 			}
 		}
 
-		static object Value(JsonElement json, Type type, AssetBundle bundle)
+		static object Value(JsonElement json, Type type, Dictionary<string, Object> bundle)
 		{
 			if (json.ValueKind == JsonValueKind.Null) return null;
 			if (type == typeof(string)) return json.GetString();
@@ -75,7 +84,7 @@ namespace UnityEngine.Headless
 			if (type.IsPrimitive) return Convert.ChangeType(json.GetDouble(), type);
 			if (json.ValueKind == JsonValueKind.Object && json.TryGetProperty("$ref", out var reference))
 			{
-				if (!bundle.Assets.TryGetValue(reference.GetString(), out var asset)) throw new ArgumentException("No asset " + reference.GetString());
+				if (!bundle.TryGetValue(reference.GetString(), out var asset)) throw new ArgumentException("No asset " + reference.GetString());
 				return asset;
 			}
 			if (type.IsArray)

@@ -9,6 +9,7 @@ namespace UnityEngine
 	public sealed class WWW : IDisposable, IWaitable
 	{
 		readonly Func<AssetBundle> makeBundle;
+		readonly string file;
 		AssetBundle bundle;
 		bool bundleMade;
 
@@ -27,7 +28,7 @@ namespace UnityEngine
 				path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring("file://".Length)) : url.Contains("://") ? null : url;
 			if (makeBundle == null)
 			{
-				if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(path);
+				if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(file = path);
 				else error = "Couldn't open file " + (path ?? url);
 			}
 		}
@@ -40,7 +41,7 @@ namespace UnityEngine
 			get
 			{
 				if (!bundleMade && makeBundle != null) bundle = makeBundle();
-				else if (!bundleMade && bytes != null && url.EndsWith(".bundle")) bundle = AssetFile.Read(text);
+				else if (!bundleMade && bytes != null && url.EndsWith(".bundle")) bundle = AssetFile.Read(text, Path.GetDirectoryName(file));
 				bundleMade = true;
 				return bundle;
 			}
