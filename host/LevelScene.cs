@@ -127,7 +127,9 @@ namespace Host
 				levelData.protectedObjectPrefab = protectedPrefab.GetComponent<global::ProtectedObject>();
 				levelData.gooManager = levelData.gameObject.AddComponent<GooManager>();
 				levelData.gooManager.gooList = new List<Goo>();
-				Child(levelData.gameObject, "ZombieSpawner", Vector3.zero, typeof(ZombieSpawner), typeof(AudioSource));
+				var notifier = Child(levelData.gameObject, "ZombieSpawner", Vector3.zero, typeof(ZombieSpawner), typeof(AudioSource)).AddComponent<ZombieNearNotifier>();
+				notifier.viewer = new GameObject("Enemy Viewer").AddComponent<EnemyViewer>();
+				notifier.minDistance = 7;
 
 				// The older end screens, shown by nothing in a night now; their Continue still works.
 				new GameObject("Legacy Screens", typeof(VictoryScreen), typeof(DefeatScreen));

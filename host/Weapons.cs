@@ -22,9 +22,10 @@ namespace Host
 
 		static partial void WeaponServices(GameObject root)
 		{
+			// the brain toy's walk
 			var types = root.GetComponent<AnimationTypes>();
-			foreach (var walk in new[] { "walk" })
-				if (!types.walk.Contains(walk)) types.walk.Add(walk);
+			if (!types.walk.Contains("walk"))
+				types.walk.Add("walk");
 			Engine.Asset(() =>
 			{
 				Goo = Arms.Goo();
@@ -110,12 +111,8 @@ namespace Host
 				Debuffer(Child(chuck, "Zombie Debuffer", Vector3.zero, typeof(ZombieDebuffer)).GetComponent<ZombieDebuffer>());
 			}
 
-			static WeaponAnimation Tool(GameObject chuck, Animation animation, string name, string clip)
-			{
-				return ToolIn(chuck, animation, name, clip);
-			}
-
-			static WeaponAnimation ToolIn(GameObject parent, Animation animation, string name, string clip)
+			/// <summary>A tool: a state of Chuck's machine swinging one of his clips.</summary>
+			static WeaponAnimation Tool(GameObject parent, Animation animation, string name, string clip)
 			{
 				var tool = Child(parent, name, Vector3.zero, typeof(StateMachineState), typeof(WeaponAnimation)).GetComponent<WeaponAnimation>();
 				tool.attackType = AttackType.DontInit;
@@ -125,7 +122,7 @@ namespace Host
 
 			static Mop Mop(GameObject cleaning, Animation animation, string name, StateMachineState move)
 			{
-				var tool = ToolIn(cleaning, animation, name, "mop").gameObject;
+				var tool = Tool(cleaning, animation, name, "mop").gameObject;
 				tool.AddComponent<ActiveOnState>();
 				var mop = tool.AddComponent<global::Mop>();
 				Set(mop, "move_state", move);

@@ -14,6 +14,7 @@ public class Run : IDisposable
 
 	public Run Boot()
 	{
+		UnityEngine.Random.seed = 1;
 		Host.Game.Boot(Prefs, null);
 		return this;
 	}

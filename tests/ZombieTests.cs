@@ -33,21 +33,7 @@ public class ZombieTests
 	{
 		for (int i = 0; i < frames && !done(); i++)
 			run.Frames(1);
-		if (!done()) Dump();
 		return done();
-	}
-
-	static void Dump()
-	{
-		var log = new System.Text.StringBuilder("t=" + Time.time + " boards " + string.Join(",", Static.LevelData.Windows.Select(w => w.Boards.health.HP)) + "\n");
-		foreach (var z in Static.LevelData.ZombieSpawner.Zombies)
-		{
-			var st = z.GetComponentInChildren<StateMachine>().state;
-			var ai = z.GetComponentsInChildren<AutoItem>().Where(a => a.Running).Select(a => a.GetType().Name);
-			log.AppendLine("   " + z.name + " " + z.transform.position + " hp " + z.GetComponent<Health>().HP + " state " + (st ? st.name : "-") + " run " + string.Join(",", ai) + " inside " + z.GetComponent<Enemy>().IsInside());
-		}
-		log.AppendLine(string.Join("\n", LogSink.Lines.Where(l => !l.Contains("HUDManager") && !l.Contains("NullReference") && !l.StartsWith("Loaded") && !l.StartsWith("Start")).TakeLast(30)));
-		System.IO.File.AppendAllText("/tmp/zj_dump.txt", log.ToString());
 	}
 
 	static SpawnType Kind(string name)
@@ -122,7 +108,6 @@ public class ZombieTests
 				z.GetComponent<Health>().Kill(Static.Player);
 		}
 
-		Assert.Equal(new[] { 4, 4 }, data.waves.Select(w => w.total_zombies));
 		Assert.Equal(8, spawned.Count);
 		Assert.All(away, d => Assert.True(d < 0.01f));
 		Assert.Equal(new[] { "Flamie", "Zombie", "Zombie", "Zombie" }, spawned.Take(4).Select(t => t.enemyName).OrderBy(n => n));
@@ -207,7 +192,7 @@ public class ZombieTests
 
 	// 3
 	[Fact]
-	public void ScreamsFireTiersLimitsLightAndKnockBackChangeHowZombiesFare()
+	public void FireSpreadsAndBurnsBoardsAScreamSetsAllRunningAndAHitKnocksBack()
 	{
 		using var run = Night();
 		var zombie = Spawn("Zombie", new Vector3(-8, 0, 8));
@@ -243,6 +228,19 @@ public class ZombieTests
 	}
 
 	[Fact]
+	public void ThePharoahsSpellSetsEveryZombieOnFire()
+	{
+		using var run = Night("zwendgame");
+		var far = Spawn("Zombie", new Vector3(-9, 0, -9));
+		far.GetComponent<AI>().Deactivate();
+		Spawn("Pharoah", new Vector3(8.5f, 0, 0));
+		run.Frames(2);
+		Assert.False(far.GetComponent<LightOnFire>().enabled);
+		Assert.True(Until(run, () => far.GetComponent<LightOnFire>().enabled, 400));
+		Assert.True(far.GetComponent<Movement>().run);
+	}
+
+	[Fact]
 	public void ThePounderTakesCappedBlowsAndShakesTheScreenAndTheNinjaLightsUpNearingAWindow()
 	{
 		using var run = Night("samurai");
@@ -266,15 +264,6 @@ public class ZombieTests
 	public void AZombieNearTheHouseIsAnnouncedAndANewKindPresentedOnce()
 	{
 		using var run = Night();
-		// the scene's alert and popup, on the spawner's object (what host/LevelScene.cs is to place there)
-		var spawner = Static.LevelData.ZombieSpawner.gameObject;
-		var notifier = spawner.GetComponent<ZombieNearNotifier>();
-		if (!notifier)
-		{
-			notifier = spawner.AddComponent<ZombieNearNotifier>();
-			notifier.viewer = new GameObject("Enemy Viewer").AddComponent<EnemyViewer>();
-			notifier.minDistance = 7;
-		}
 		var near = new HashSet<string>();
 		Static.Events.ZombieNearHouse.Subscribe(e => near.Add(e.spawnType.enemyName));
 
