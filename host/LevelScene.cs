@@ -218,7 +218,7 @@ namespace Host
 			}
 
 			/// <summary>A small house: a floor to tap, Chuck's spawn, the protected object's place, three windows
-			/// (two in the north wall, one in the east wall) and zombie spawn points in the yard.</summary>
+			/// (two in the north wall, one in the east wall), goo on the floor and zombie spawn points in the yard.</summary>
 			public static GameObject Model(string name)
 			{
 				var model = new GameObject("Level " + name);
@@ -233,6 +233,9 @@ namespace Host
 				Child(model, LevelData.zombieSpawn, new Vector3(-6, 0, 9));
 				Child(model, LevelData.zombieSpawn, new Vector3(6, 0, 9));
 				Child(model, LevelData.zombieSpawn, new Vector3(9, 0, -6));
+				// the mess on the museum's night floor, which the cleaning tools are for
+				if (name == "samurai")
+					Child(model, "Goo", new Vector3(-2, 0, -1), typeof(Health), typeof(global::Goo)).GetComponent<Health>().max_hp = 200;
 				return model;
 			}
 

@@ -12,9 +12,6 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		/// <summary>A patch of goo: what a zombie leaves where it falls (its DeathPrefab), for the cleaning tools.</summary>
-		public static GameObject Goo;
-
 		static partial void ArmChuck(GameObject chuck)
 		{
 			Arms.Chuck(chuck);
@@ -28,9 +25,8 @@ namespace Host
 				types.walk.Add("walk");
 			Engine.Asset(() =>
 			{
-				Goo = Arms.Goo();
 				Arms.Items(root.GetComponent<TypesToPrefabs>());
-				return Goo;
+				return root;
 			});
 		}
 
@@ -140,14 +136,6 @@ namespace Host
 				debuffer.medusaReleaseEffect = Effect("Stone Dust").transform;
 				debuffer.frostBlue = Shader.Find("FrostBlue");
 				debuffer.medusaShader = Shader.Find("Stone");
-			}
-
-			public static GameObject Goo()
-			{
-				var goo = new GameObject("Goo", typeof(Health), typeof(global::Goo));
-				goo.GetComponent<Health>().max_hp = 200;
-				Model("Puddle", goo, Vector3.zero);
-				return goo;
 			}
 
 			/// <summary>Fills the weapon side of the store's items and TypesToPrefabs. Bullet damage is ten per

@@ -431,10 +431,13 @@ public class WeaponTests
 		Assert.False(mount.CanPickup());
 	}
 
-	static Goo Goo(Vector3 at)
+	/// <summary>The goo on the level's floor.</summary>
+	static Goo LevelGoo(Run run)
 	{
-		return ((GameObject)Object.Instantiate(Host.Scenes.Goo, at, Quaternion.identity)).GetComponent<Goo>();
+		run.Frames(1);
+		return Assert.Single(Static.LevelData.GooManager.gooList);
 	}
+
 
 	static StateMachineState State(string name)
 	{
@@ -448,7 +451,7 @@ public class WeaponTests
 	public void TheMopCleansTheGooAndScrubbingTheSurfaceSpeedsItUp(string tool)
 	{
 		using var run = Night("samurai", tool);
-		var goo = Goo(new Vector3(-2, 0, -1));
+		var goo = LevelGoo(run);
 		var health = goo.Health;
 		int scrubs = 0;
 		Static.Events.GooScrubbing.Subscribe(g => scrubs++);
@@ -477,8 +480,8 @@ public class WeaponTests
 	public void TheIZoombotCleansTheGooByItselfAndComesBack()
 	{
 		using var run = Night("samurai", "Roomba");
-		var first = Goo(new Vector3(-2, 0, -1));
-		var second = Goo(new Vector3(2, 0, -2));
+		var first = LevelGoo(run);
+		var second = ((GameObject)Object.Instantiate(first.gameObject, new Vector3(2, 0, -2), Quaternion.identity)).GetComponent<Goo>();
 		WaitForButton(run, "iZoombot");
 		run.Do(ZoombotButton);
 		var bot = (iZoombot)Object.FindObjectOfType(typeof(iZoombot));
@@ -496,7 +499,7 @@ public class WeaponTests
 	public void CleanupTimeWaitsForTheGooToBeCleanedUpToItsLength()
 	{
 		using var run = Night();
-		var goo = Goo(new Vector3(-2, 0, -1));
+		var goo = LevelGoo(run);
 		run.Frames(2);
 		LevelManager.Instance.timeEllapsedThisLevel = LevelManager.Instance.nightLengthInSeconds;
 		run.Frames(150);
