@@ -268,21 +268,6 @@ namespace Host
 					}
 				go.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = verts.ToArray(), triangles = tris.ToArray() };
 			}
-
-			static GameObject Child(GameObject parent, string name, Vector3 localPosition, params System.Type[] parts)
-			{
-				var child = new GameObject(name, parts);
-				child.transform.parent = parent.transform;
-				child.transform.localPosition = localPosition;
-				child.transform.localRotation = Quaternion.identity;
-				return child;
-			}
-
-			// A serialized field the game keeps private, set as the scene file would.
-			static void Set(object target, string field, object value)
-			{
-				target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-			}
 		}
 	}
 }

@@ -38,6 +38,35 @@ namespace Host
 			bar.loading_background = Placeholder("loading_background", Screen.width, Screen.height);
 		}
 
+		/// <summary>A child object with the given parts, placed in its parent as a scene or prefab file places it.</summary>
+		static GameObject Child(GameObject parent, string name, Vector3 localPosition, params System.Type[] parts)
+		{
+			var child = new GameObject(name, parts);
+			child.transform.parent = parent.transform;
+			child.transform.localPosition = localPosition;
+			child.transform.localRotation = Quaternion.identity;
+			return child;
+		}
+
+		static GameObject Child(GameObject parent, string name, params System.Type[] parts)
+		{
+			return Child(parent, name, Vector3.zero, parts);
+		}
+
+		/// <summary>Sets a serialized field the game keeps private, as the scene or prefab file would.</summary>
+		static void Set(object target, string field, object value)
+		{
+			for (var t = target.GetType(); ; t = t.BaseType)
+			{
+				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null)
+				{
+					f.SetValue(target, value);
+					return;
+				}
+			}
+		}
+
 		/// <summary>A blank texture standing for the art.</summary>
 		public static Texture2D Placeholder(string name, int width, int height)
 		{

@@ -498,29 +498,6 @@ namespace Host
 			{
 				return new AudioClip { name = name, length = length };
 			}
-
-			static GameObject Child(GameObject parent, string name, Vector3 localPosition, params Type[] parts)
-			{
-				var child = new GameObject(name, parts);
-				child.transform.parent = parent.transform;
-				child.transform.localPosition = localPosition;
-				child.transform.localRotation = Quaternion.identity;
-				return child;
-			}
-
-			// A serialized field the game keeps private, set as the prefab file would.
-			static void Set(object target, string field, object value)
-			{
-				for (Type t = target.GetType(); ; t = t.BaseType)
-				{
-					FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-					if (f != null)
-					{
-						f.SetValue(target, value);
-						return;
-					}
-				}
-			}
 		}
 	}
 

@@ -321,14 +321,6 @@ namespace Host
 					}
 				return new Mesh { vertices = verts.ToArray(), triangles = tris.ToArray() };
 			}
-
-			static GameObject Child(GameObject parent, string name, Vector3 localPosition, params System.Type[] parts)
-			{
-				var child = new GameObject(name, parts);
-				child.transform.parent = parent.transform;
-				child.transform.localPosition = localPosition;
-				return child;
-			}
 		}
 	}
 }

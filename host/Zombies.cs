@@ -39,7 +39,7 @@ namespace Host
 			for (int n = 0; n < data.nights.Length; n++)
 			{
 				var spawn = data.nights[n].spawn_data;
-				ZombieKinds.Set(spawn, "spawnTypes", kinds);
+				Set(spawn, "spawnTypes", kinds);
 				spawn.delay_between_waves = 3;
 				spawn.nightLength = 60 + 15 * n;
 				if (data.name == "zwendgame")
@@ -481,21 +481,6 @@ namespace Host
 			static StateMachineState Find(GameObject z, string path)
 			{
 				return z.transform.Find(path).GetComponent<StateMachineState>();
-			}
-
-			static GameObject Child(GameObject parent, string name, params System.Type[] parts)
-			{
-				var child = new GameObject(name, parts);
-				child.transform.parent = parent.transform;
-				child.transform.localPosition = Vector3.zero;
-				child.transform.localRotation = Quaternion.identity;
-				return child;
-			}
-
-			// a serialized field the game keeps private, set as the prefab file would
-			public static void Set(object target, string field, object value)
-			{
-				target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 			}
 		}
 	}
