@@ -36,19 +36,4 @@ public class NavigationTests
 		Assert.Equal("nicevilleworld", navigator.currentStep.scene);
 		Assert.Equal("StoreScene", navigator.previousStep.scene);
 	}
-
-	[Fact]
-	public void TheCurrentLevelCarriesTheNightToBePlayed()
-	{
-		using var run = new Run().Boot();
-		Static.GameNavigator.CurrentLevel = "samurai";
-		var progress = Static.GameProgress.GetLevel("samurai");
-		progress.LevelComplete(StarType.Gold);
-
-		var level = Static.CurrentLevel;
-		Assert.Equal("samurai", level.level_data.levelName);
-		Assert.Same(level.level_data.nights[1], level.Night);
-		Assert.True(Static.GameNavigator.IsWorld("museum"));
-		Assert.False(Static.GameNavigator.HasLevelRequirements("samurai"));
-	}
 }

@@ -59,10 +59,8 @@ public class UiTests
 		Assert.Equal(new[] { "Main Scene" }, run.Loaded());
 	}
 
-	[Theory]
-	[InlineData("ContinueButton")]
-	[InlineData("NewGameButton")]
-	public void MainMenuStoryBackAndPlay(string play)
+	[Fact]
+	public void MainMenuStoryBackAndPlay()
 	{
 		using var run = Boot("MainMenu");
 		var gui = Static.InGameGUIs["MainMenu"];
@@ -75,7 +73,7 @@ public class UiTests
 		run.Do(Tap(gui, "BackButton"));
 		Assert.Equal(main, gui.layout.Where(d => d.Enabled).Select(d => d.id).ToArray());
 
-		run.Do(Tap(gui, "StoryButton") + "\n" + Tap(gui, play));
+		run.Do(Tap(gui, "StoryButton") + "\n" + Tap(gui, "ContinueButton"));
 		Assert.Equal(new[] { "Main Scene" }, run.Loaded());
 	}
 

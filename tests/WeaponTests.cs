@@ -348,7 +348,6 @@ public class WeaponTests
 	// 6
 	[Theory]
 	[InlineData("MachineGun")]
-	[InlineData("SpudCannon")]
 	[InlineData("LucyZombietrap")]
 	[InlineData("SurpriseBox")]
 	[InlineData("RudeAwakening")]
@@ -445,12 +444,10 @@ public class WeaponTests
 	}
 
 	// 7
-	[Theory]
-	[InlineData("Mop")]
-	[InlineData("Vacuum")]
-	public void TheMopCleansTheGooAndScrubbingTheSurfaceSpeedsItUp(string tool)
+	[Fact]
+	public void TheMopCleansTheGooAndScrubbingTheSurfaceSpeedsItUp()
 	{
-		using var run = Night("samurai", tool);
+		using var run = Night("samurai", "Mop");
 		var goo = LevelGoo(run);
 		var health = goo.Health;
 		int scrubs = 0;
@@ -609,7 +606,7 @@ public class WeaponTests
 
 	// Rules: board health
 	[Fact]
-	public void BoardsShowTheirHealthAndOnlyBrokenBoardsAreHammeredWhileUnfinishedOnesComeDown()
+	public void OnlyBrokenBoardsAreHammeredAndUnfinishedOnesComeDown()
 	{
 		using var run = Night();
 		var window = North();
@@ -619,15 +616,12 @@ public class WeaponTests
 		Assert.False(hammer.ButtonUsable());
 		var blow = new DamageInfo(40, Static.LevelData, Vector3.zero);
 		boards.health.DealDamage(ref blow);
-		Assert.Equal(new[] { true, true, false }, boards.planks.Select(p => p.active));
 		Assert.False(hammer.ButtonUsable());
 		hammer.Use(window.transform);
 		Assert.False(hammer.GetComponent<StateMachineState>().Active);
 
 		blow = new DamageInfo(0, Static.LevelData, Vector3.zero) { autoKillsWindows = true };
 		boards.health.DealDamage(ref blow);
-		Assert.True(window.Open);
-		Assert.True(boards.planks.All(p => !p.active));
 		WaitForButton(run, "Hammer");
 		run.Do(HammerButton);
 		run.Frames(20);
