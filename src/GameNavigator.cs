@@ -35,9 +35,6 @@ public class GameNavigator : MonoBehaviour
 			case Transition.Overworld:
 				Go(CurrentWorld);
 				break;
-			default:
-				Debug.LogWarning("No part to go to for " + transition);
-				return;
 		}
 		Static.Events.OnNavigatedForward(this, transition == Transition.Overworld && previousStep.world != CurrentWorld);
 	}

@@ -61,8 +61,6 @@ public class Health : MonoBehaviour
 
 	void Die(DamageInfo info)
 	{
-		if (Dead)
-			return;
 		Dead = true;
 		if (Died != null)
 			Died(this, info);

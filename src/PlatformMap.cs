@@ -1,22 +1,11 @@
 /*
- * Which layouts the device gets (Current), and the screen size each platform's layouts were made
- * for. A platform without listed dimensions takes the screen's own.
+ * Which layouts the device gets (Current), and the screen size the platform's layouts are placed in:
+ * the screen's own.
  */
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class PlatformMap : MonoBehaviour
 {
-	[Serializable]
-	public class Dimensions
-	{
-		public Target_Platform platform;
-		public Rect rect;
-	}
-
-	public List<Dimensions> dimensions = new List<Dimensions>();
-
 	public Target_Platform Current
 	{
 		get
@@ -32,11 +21,6 @@ public class PlatformMap : MonoBehaviour
 
 	public Rect GetDimensions(Target_Platform platform)
 	{
-		foreach (var d in dimensions)
-		{
-			if (d.platform == platform)
-				return d.rect;
-		}
 		return new Rect(0, 0, Screen.width, Screen.height);
 	}
 }
