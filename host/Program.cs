@@ -16,6 +16,7 @@ namespace Host
 			{
 				if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
 				else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+				else if (args[i] == "--debug") Static.DebugMode = true;
 				else script = args[i];
 			}
 			Game.Boot(prefs, Console.Out, scene);
