@@ -20,36 +20,36 @@ namespace Host
 			var inventory = root.GetComponent<Inventory>();
 			inventory.items = new List<BrilarelItem>();
 
-			Bullet(inventory, "Buckshot", BulletType.Reg_Basic, ItemType.AmmoPrimary, "Buckshot", "A handful of lead balls: wide and short.", 3, 3);
-			Bullet(inventory, "Piercing", BulletType.Reg_Piercing, ItemType.AmmoPrimary, "Piercing Slugs", "Slugs that go through one zombie into the next.", 5, 6);
-			Bullet(inventory, "Shock", BulletType.Reg_Shock, ItemType.AmmoPrimary, "Shock Shells", "Each hit jolts the zombie with a spark.", 7, 5);
+			Bullet(inventory, "Buckshot", BulletType.Reg_Basic, ItemType.AmmoPrimary, "Buckshot", 3, 3);
+			Bullet(inventory, "Piercing", BulletType.Reg_Piercing, ItemType.AmmoPrimary, "Piercing Slugs", 5, 6);
+			Bullet(inventory, "Shock", BulletType.Reg_Shock, ItemType.AmmoPrimary, "Shock Shells", 7, 5);
 
-			Bullet(inventory, "Bouncer", BulletType.Alt_Bouncer, ItemType.Ammo, "Bouncer", "A round that bounces from zombie to zombie.", 4, 4);
-			Bullet(inventory, "Slowmo", BulletType.Alt_Slowmo, ItemType.Ammo, "Slow-mo", "Zombies hit move at half speed for a while.", 3, 5);
-			Bullet(inventory, "Aggro", BulletType.Alt_Aggro, ItemType.Ammo, "Aggro", "One hit slows and hurts every zombie in sight.", 4, 5);
-			Bullet(inventory, "Medusa", BulletType.Alt_Medusa, ItemType.Ammo, "Medusa", "Turns a zombie to stone.", 6, 5);
-			Bullet(inventory, "Frost", BulletType.Alt_Frost, ItemType.Ammo, "Frost", "Freezes a zombie solid.", 6, 6);
-			Bullet(inventory, "FleshEater", BulletType.Alt_FleshEater, ItemType.Ammo, "Flesh Eater", "Eats away at the zombie it hits.", 8, 6);
+			Bullet(inventory, "Bouncer", BulletType.Alt_Bouncer, ItemType.Ammo, "Bouncer", 4, 4);
+			Bullet(inventory, "Slowmo", BulletType.Alt_Slowmo, ItemType.Ammo, "Slow-mo", 3, 5);
+			Bullet(inventory, "Aggro", BulletType.Alt_Aggro, ItemType.Ammo, "Aggro", 4, 5);
+			Bullet(inventory, "Medusa", BulletType.Alt_Medusa, ItemType.Ammo, "Medusa", 6, 5);
+			Bullet(inventory, "Frost", BulletType.Alt_Frost, ItemType.Ammo, "Frost", 6, 6);
+			Bullet(inventory, "FleshEater", BulletType.Alt_FleshEater, ItemType.Ammo, "Flesh Eater", 8, 6);
 
-			Grenade(inventory, "Gnawer", GrenadeType.Gnawer, "Gnawer", "A hungry critter that chews up everything near where it lands.", 4, 3);
-			Grenade(inventory, "UFO", GrenadeType.UFO, "UFO", "A toy saucer that beams zombies away.", 5, 5);
-			Grenade(inventory, "ToyBrain", GrenadeType.ToyBrain, "Toy Brain", "A squeaky brain every zombie around runs to.", 3, 6);
-			Grenade(inventory, "BabyDeathWorm", GrenadeType.BabyDeathWorm, "Baby Death Worm", "Bursts from the ground and swallows zombies.", 7, 4);
-			Grenade(inventory, "KillerGrass", GrenadeType.KillerGrass, "Killer Grass", "A patch of grass that grabs zombies.", 6, 5);
-			Grenade(inventory, "WaspGrenade", GrenadeType.WaspGrenade, "Wasp Grenade", "A nest of angry wasps.", 7, 6);
-			Grenade(inventory, "LightningGrenade", GrenadeType.LightningGrenade, "Lightning Grenade", "Calls lightning down on the crowd.", 9, 7);
+			Grenade(inventory, "Gnawer", GrenadeType.Gnawer, "Gnawer", 4, 3);
+			Grenade(inventory, "UFO", GrenadeType.UFO, "UFO", 5, 5);
+			Grenade(inventory, "ToyBrain", GrenadeType.ToyBrain, "Toy Brain", 3, 6);
+			Grenade(inventory, "BabyDeathWorm", GrenadeType.BabyDeathWorm, "Baby Death Worm", 7, 4);
+			Grenade(inventory, "KillerGrass", GrenadeType.KillerGrass, "Killer Grass", 6, 5);
+			Grenade(inventory, "WaspGrenade", GrenadeType.WaspGrenade, "Wasp Grenade", 7, 6);
+			Grenade(inventory, "LightningGrenade", GrenadeType.LightningGrenade, "Lightning Grenade", 9, 7);
 
-			Turret(inventory, "MachineGun", MountType.MachineGun, "Machine Gun", "Sprays the lawn with bullets.", 4, 5);
-			Turret(inventory, "SpudCannon", MountType.SpudCannon, "Spud Cannon", "Lobs potatoes hard.", 5, 6);
-			Turret(inventory, "LucyZombietrap", MountType.LucyZombietrap, "Lucy Zombie Trap", "A hungry plant that snaps at zombies.", 6, 2);
-			Turret(inventory, "SurpriseBox", MountType.SurpriseBox, "Surprise Box", "A boxing glove on a spring.", 5, 3);
-			Turret(inventory, "RudeAwakening", MountType.RudeAwakening, "Rude Awakening", "Grabs zombies from below.", 7, 3);
-			Turret(inventory, "PlungerBomb", MountType.PlungerBomb, "Plunger Bomb", "Fires plungers that blow up.", 8, 6);
-			Turret(inventory, "CannonHat", MountType.CannonHat, "Cannon Hat", "A cannon on Chuck's head.", 9, 8);
+			Turret(inventory, "MachineGun", MountType.MachineGun, "Machine Gun", 4, 5);
+			Turret(inventory, "SpudCannon", MountType.SpudCannon, "Spud Cannon", 5, 6);
+			Turret(inventory, "LucyZombietrap", MountType.LucyZombietrap, "Lucy Zombie Trap", 6, 2);
+			Turret(inventory, "SurpriseBox", MountType.SurpriseBox, "Surprise Box", 5, 3);
+			Turret(inventory, "RudeAwakening", MountType.RudeAwakening, "Rude Awakening", 7, 3);
+			Turret(inventory, "PlungerBomb", MountType.PlungerBomb, "Plunger Bomb", 8, 6);
+			Turret(inventory, "CannonHat", MountType.CannonHat, "Cannon Hat", 9, 8);
 
-			Cleaner(inventory, "Mop", CleaningToolType.mop, "Mop", "Mops the goo off the floor.", 3, 2);
-			Cleaner(inventory, "Vacuum", CleaningToolType.vacuum, "Vacuum", "Sucks up goo from further away.", 5, 4);
-			Cleaner(inventory, "Roomba", CleaningToolType.roomba, "iZoombot", "Cleans the house by itself.", 7, 9);
+			Cleaner(inventory, "Mop", CleaningToolType.mop, "Mop", 3, 2);
+			Cleaner(inventory, "Vacuum", CleaningToolType.vacuum, "Vacuum", 5, 4);
+			Cleaner(inventory, "Roomba", CleaningToolType.roomba, "iZoombot", 7, 9);
 
 			// The starting loadout: the first item of each category.
 			PlayerData loadout = inventory.playerData;
@@ -73,14 +73,14 @@ namespace Host
 
 		/// <summary>Fills the store's side of an item and puts it on sale after the others of its category; the
 		/// first of a category is a default item, and each next one costs 2000 coins more.</summary>
-		static T Item<T>(Inventory inventory, string name, ItemType type, string displayName, string description, int power, int range) where T : BrilarelItem
+		static T Item<T>(Inventory inventory, string name, ItemType type, string displayName, int power, int range) where T : BrilarelItem
 		{
 			var item = ScriptableObject.CreateInstance<T>();
 			int position = inventory.items.Count(i => i.itemType == type);
 			item.name = name;
 			item.itemType = type;
 			item.displayName = displayName;
-			item.description = description;
+			item.description = displayName; // a placeholder: the store text of the item assets is not here
 			item.price = 2000 * position;
 			item.itemFlags.defaultItem = position == 0;
 			item.power = power;
@@ -92,26 +92,26 @@ namespace Host
 			return item;
 		}
 
-		static void Bullet(Inventory inventory, string name, BulletType bulletType, ItemType type, string displayName, string description, int power, int range)
+		static void Bullet(Inventory inventory, string name, BulletType bulletType, ItemType type, string displayName, int power, int range)
 		{
-			var item = Item<XoobisBullet>(inventory, name, type, displayName, description, power, range);
+			var item = Item<XoobisBullet>(inventory, name, type, displayName, power, range);
 			item.gun_data = new GunData();
 			item.bullet_data = new BulletData { bulletType = bulletType };
 		}
 
-		static void Grenade(Inventory inventory, string name, GrenadeType grenadeType, string displayName, string description, int power, int range)
+		static void Grenade(Inventory inventory, string name, GrenadeType grenadeType, string displayName, int power, int range)
 		{
-			Item<XoobisGrenade>(inventory, name, ItemType.Grenade, displayName, description, power, range).data = new GrenadeData { grenadeType = grenadeType };
+			Item<XoobisGrenade>(inventory, name, ItemType.Grenade, displayName, power, range).data = new GrenadeData { grenadeType = grenadeType };
 		}
 
-		static void Turret(Inventory inventory, string name, MountType mountType, string displayName, string description, int power, int range)
+		static void Turret(Inventory inventory, string name, MountType mountType, string displayName, int power, int range)
 		{
-			Item<XoobisTurret>(inventory, name, ItemType.Turret, displayName, description, power, range).mountType = mountType;
+			Item<XoobisTurret>(inventory, name, ItemType.Turret, displayName, power, range).mountType = mountType;
 		}
 
-		static void Cleaner(Inventory inventory, string name, CleaningToolType toolType, string displayName, string description, int power, int range)
+		static void Cleaner(Inventory inventory, string name, CleaningToolType toolType, string displayName, int power, int range)
 		{
-			Item<XoobisCleaningTool>(inventory, name, ItemType.Cleaning, displayName, description, power, range).type = toolType;
+			Item<XoobisCleaningTool>(inventory, name, ItemType.Cleaning, displayName, power, range).type = toolType;
 		}
 	}
 }

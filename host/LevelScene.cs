@@ -56,6 +56,8 @@ namespace Host
 					windowPrefab = Engine.Asset(Window);
 					protectedPrefab = Engine.Asset(ProtectedObject);
 				}
+				// opened without the loader (the simple menus' Play, --scene): the diner's night is loaded through it
+				new GameObject("Load Level On Start").AddComponent<LoadLevelOnStart>().level = "diner";
 				var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
 				camera.transform.position = new Vector3(0, 12, -9);
 				camera.transform.LookAt(Vector3.zero);
@@ -76,7 +78,8 @@ namespace Host
 				var spin = State(states, "Spin Camera", typeof(CameraSwoop), typeof(DisableOnState));
 				var fail = State(states, "Fail", typeof(Menu_Fail_Screen), typeof(GUIOnState), typeof(DisableOnState), typeof(DefeatState));
 				var narrativeWin = State(states, "Win Narrative", typeof(ComicRunner), typeof(NarrativeManager), typeof(PauseOnState), typeof(DisableOnState));
-				var bossWin = State(states, "Boss Win", typeof(WonVSLastBoss), typeof(DisableOnState));
+				// the win screen's script records the level's end here too, and shows nothing for the last boss
+				var bossWin = State(states, "Boss Win", typeof(Menu_Win_Screen), typeof(WonVSLastBoss), typeof(DisableOnState));
 				states.defaultState = swoop;
 
 				Flow(swoop, narrative);

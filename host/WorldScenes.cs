@@ -47,12 +47,12 @@ namespace Host
 				{
 					var first = level.level_data.nights[0];
 					if (level.id == "samurai")
-						first.narratives = new[] { World.Narrative("samurai_night1", NarrativeTrigger.StartOfLevel, "The museum after hours.", "Something moves among the exhibits.") };
+						first.narratives = new[] { World.Narrative("samurai_night1", NarrativeTrigger.StartOfLevel, 2) };
 					if (level.id == "zwendgame")
 						first.narratives = new[]
 						{
-							World.Narrative("zwendgame_start", NarrativeTrigger.StartOfLevel, "Through the portal: the Zombie King waits."),
-							World.Narrative("zwendgame_won", NarrativeTrigger.WinLevel, "The Zombie King falls.", "Niceville sleeps again."),
+							World.Narrative("zwendgame_start", NarrativeTrigger.StartOfLevel, 1),
+							World.Narrative("zwendgame_won", NarrativeTrigger.WinLevel, 2),
 						};
 				}
 			}
@@ -84,9 +84,9 @@ namespace Host
 				overworld.triggerBanks = Triggers(overworld.gameObject);
 				overworld.story = new List<Overworld.StoryEntry>
 				{
-					Entry("start", OverworldNarrativeType.Start, Comic("intro", "Niceville, a quiet town.", "Until tonight.")),
-					Entry("diner", OverworldNarrativeType.LevelComplete, Comic("diner_complete", "The diner is safe.", "Lights come on in the museum across town.")),
-					Entry("freecoins", OverworldNarrativeType.LevelComplete, Comic("free_coins", "A gift for Chuck: free coins!")),
+					Entry("start", OverworldNarrativeType.Start, Comic("intro", 2)),
+					Entry("diner", OverworldNarrativeType.LevelComplete, Comic("diner_complete", 2)),
+					Entry("freecoins", OverworldNarrativeType.LevelComplete, Comic("free_coins", 1)),
 				};
 			}
 
@@ -104,7 +104,8 @@ namespace Host
 				var museum = model.AddComponent<global::Museum>();
 				Thing("Floor", Vector3.zero, new Vector3(30, 0.1f, 30)).transform.parent = model.transform;
 				var nav = Child(model, "Nav_Mesh", Vector3.zero, typeof(NavMesh));
-				Child(nav, "Floor Mesh", Vector3.zero).AddComponent<MeshFilter>().sharedMesh = Grid(-12, 12, -12, 13);
+				// the floor's inner edges pass beside the spawn points: a walk that starts on an edge heads for its end
+				Child(nav, "Floor Mesh", Vector3.zero).AddComponent<MeshFilter>().sharedMesh = Grid(-12, 13, -12, 13);
 				museum.defaultSpawn = Child(model, "Default Spawn", new Vector3(0, 0, -6)).transform;
 				museum.krausSpawn = Child(model, "Kraus Spawn", new Vector3(4, 0, -2)).transform;
 				museum.defaultCamera = view.GetComponent<Camera>();
@@ -129,8 +130,8 @@ namespace Host
 				overworld.story = new List<Overworld.StoryEntry>
 				{
 					Entry("samurai", OverworldNarrativeType.LastLevel, null),
-					Entry("kraus_at_mid", OverworldNarrativeType.AddOn, Comic("kraus_at_mid_AddOn", "Kraus: So you beat my samurai.", "Follow me, if you dare!")),
-					Entry("after_kraus_leaves", OverworldNarrativeType.AddOn, Comic("after_kraus_leaves_AddOn", "Kraus is gone through the portal.", "The last door is open.")),
+					Entry("kraus_at_mid", OverworldNarrativeType.AddOn, Comic("kraus_at_mid_AddOn", 2)),
+					Entry("after_kraus_leaves", OverworldNarrativeType.AddOn, Comic("after_kraus_leaves_AddOn", 2)),
 				};
 			}
 
@@ -163,26 +164,26 @@ namespace Host
 				return new Overworld.StoryEntry { levelId = levelId, type = type, narrative = narrative };
 			}
 
-			static ComicData Comic(string name, params string[] captions)
+			static ComicData Comic(string name, int panels)
 			{
-				return Panels(ScriptableObject.CreateInstance<ComicData>(), name, OverworldComic, captions);
+				return Panels(ScriptableObject.CreateInstance<ComicData>(), name, OverworldComic, panels);
 			}
 
-			public static NarrativeData Narrative(string name, NarrativeTrigger trigger, params string[] captions)
+			public static NarrativeData Narrative(string name, NarrativeTrigger trigger, int panels)
 			{
-				var data = Panels(ScriptableObject.CreateInstance<NarrativeData>(), name, NightComic, captions);
+				var data = Panels(ScriptableObject.CreateInstance<NarrativeData>(), name, NightComic, panels);
 				data.trigger = trigger;
 				return data;
 			}
 
-			// A panel a caption: the picture of the panel and the caption box with the text.
-			static T Panels<T>(T comic, string name, string layout, string[] captions) where T : ComicData
+			// Each panel: its picture and the caption box, which holds the comic's name and the panel's number (the story's words are not here).
+			static T Panels<T>(T comic, string name, string layout, int panels) where T : ComicData
 			{
 				comic.name = name;
 				comic.layout_name = layout;
-				comic.panels = new ComicData.Panel[captions.Length];
-				for (int i = 0; i < captions.Length; i++)
-					comic.panels[i] = new ComicData.Panel { images = new[] { "Panel_" + (i + 1), "Caption" }, text_id = "Caption", text = captions[i] };
+				comic.panels = new ComicData.Panel[panels];
+				for (int i = 0; i < panels; i++)
+					comic.panels[i] = new ComicData.Panel { images = new[] { "Panel_" + (i + 1), "Caption" }, text_id = "Caption", text = name + " " + (i + 1) };
 				return comic;
 			}
 

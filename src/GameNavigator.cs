@@ -54,8 +54,8 @@ public class GameNavigator : MonoBehaviour
 
 	void Go(string scene)
 	{
-		previousStep = currentStep;
 		currentStep.level = CurrentLevel;
+		previousStep = currentStep;
 		currentStep.world = CurrentWorld;
 		currentStep.scene = scene;
 

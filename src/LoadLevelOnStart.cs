@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class LoadLevelOnStart : MonoBehaviour
@@ -16,6 +17,10 @@ public class LoadLevelOnStart : MonoBehaviour
                 if(c!=null && c.transform.root.name != "Abstract")
                     Destroy(((MonoBehaviour)o).gameObject);
             }
+            var navigator = Static.GameNavigator;
+            navigator.CurrentWorld = navigator.worlds.First(w => w.levels.Any(l => l.id == level)).id;
+            navigator.CurrentLevel = level;
+            navigator.Forward(Transition.Level);
         }
 	}
 }

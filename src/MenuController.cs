@@ -39,6 +39,16 @@ public class MenuController : MonoBehaviour
 		}
 	}
 
+	// The buttons call the handlers of the scene that set them, so they go when another scene is loaded.
+	void OnLevelWasLoaded(int level)
+	{
+		StopAllCoroutines();
+		bar.SetEnabled(ShownIds(), false);
+		buttons = new ButtonInfo[slots];
+		shown = false;
+		menuAnimating = false;
+	}
+
 	static string SlotId(int slot)
 	{
 		return "Button_" + (slot + 1);

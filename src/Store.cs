@@ -879,7 +879,6 @@ public class Store : MonoBehaviour
 			}
 		}else
 		{
-			Clicked_Btn_5(null);
 			return;
 		}
 	}

@@ -75,7 +75,6 @@ public class TapjoyCurrency : MonoBehaviour
         {
             Debug.Log("Syncing");
             sync = false;
-            TapjoyPlugin.GetTapPoints(TapPointCountReceived);
         }
     }
 

@@ -80,6 +80,9 @@ public class LevelTests
 	{
 		using var run = Night();
 		Vector3 camera = Camera.main.transform.position;
+		run.Do("tap 5 5");
+		run.Frames(30);
+		Assert.Equal(Vector3.zero, Static.Player.transform.position);
 		run.Do(Tap(new Vector3(2, 0, -2)));
 		run.Frames(60);
 		Assert.True(Vector3.Distance(Static.Player.transform.position, new Vector3(2, 0, -2)) < 0.1f);
@@ -118,9 +121,9 @@ public class LevelTests
 
 	// 3, the last boss
 	[Fact]
-	public void TheLastBossRetreatEndsInTheOverworldWithoutAWinScreen()
+	public void TheLastBossRetreatIsSavedAndEndsInTheOverworldWithoutAWinScreen()
 	{
-		using var run = Night("zwendgame");
+		using var run = Night("zwendgame", 3);
 		Assert.Null(Static.LevelData.ProtectedObject);
 		Assert.False(Static.InGameGUIs["HUD"].GetEnabled("Clock"));
 		Assert.Equal("-", Static.InGameGUIs["HUD"].layout["NumPlanks"].State.OverrideText);
@@ -136,6 +139,9 @@ public class LevelTests
 		run.Frames(20);
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
 		Assert.True(Static.GameNavigator.previousStep.wasSuccess);
+		Assert.True(Static.GameProgress.LastBossComplete());
+		Assert.True(Static.GameProgress.GetLevel("zwendgame").storyComplete);
+		Assert.False(Static.InGameGUIs["Menu_Win"] && Static.InGameGUIs["Menu_Win"].Visible);
 	}
 
 	// 4

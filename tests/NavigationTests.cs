@@ -35,5 +35,13 @@ public class NavigationTests
 		Assert.Equal(new[] { "Unloader", "AssetLoader", "nicevilleworld" }, run.Loaded());
 		Assert.Equal("nicevilleworld", navigator.currentStep.scene);
 		Assert.Equal("StoreScene", navigator.previousStep.scene);
+
+		// the map clears the level before it goes to the museum, which then opens at its spawn with its menu
+		navigator.CurrentLevel = string.Empty;
+		navigator.CurrentWorld = "museum";
+		navigator.Forward(Transition.Overworld);
+		run.Frames(60);
+		Assert.Equal(string.Empty, navigator.previousStep.level);
+		Assert.True(Static.InGameGUIs["Overworld_HUD"].GetEnabled("Menu_Btn"));
 	}
 }

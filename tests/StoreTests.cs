@@ -160,7 +160,7 @@ public class StoreTests : System.IDisposable
 		run.Do(PreviousItem + "\n" + Buy + "\nwait 1\n" + Yes + "\nwait 1\n" + NextItem + "\n" + Buy + "\nwait 1");
 		Assert.Equal(1000, Currency);
 		Assert.Equal("ToyBrain", store.currentItem.name);
-		Assert.True(store.showPopUp);
+		Assert.False(store.showYesNo || store.showPopUp);
 		Assert.False(Static.GameProgress.Owned("ToyBrain"));
 	}
 
@@ -181,14 +181,16 @@ public class StoreTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TheOfferWallCountDoesNotReplaceTheCoinsWhileAChangeIsPending()
+	public void SavedAndFreeCoinsStayWhenAPayoutIsSyncedToTheOfferWall()
 	{
-		using var run = Boot(("INVENTORY_PROGRESS_KEY_CURRENCY", 700f));
-		Static.GameProgress.AddCurency(300);
-		Static.GameProgress.AddCurency(-500);
-		run.Do("wait 4");
-		Assert.Equal(500, Currency);
-		Assert.Equal(-500, PlayerPrefs.GetInt("TAPJOY_CURRENCY_KEY_TRANSACTIONS"));
+		using var run = Boot(("FREE COINS", 2000), ("INVENTORY_PROGRESS_KEY_CURRENCY", 5000f));
+		Static.GameProgress.AddCurency(17);
+		run.Do("wait 10");
+		Assert.Equal(7017, Currency);
+		Assert.Equal(0, PlayerPrefs.GetInt("TAPJOY_CURRENCY_KEY_TRANSACTIONS"));
+
+		Restart(run);
+		Assert.Equal(7017, Currency);
 	}
 
 	[Fact]

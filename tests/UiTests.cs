@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Headless;
 using Xunit;
 
 public class UiTests
@@ -81,8 +82,11 @@ public class UiTests
 	public void PlayMenuLoadsMainScene()
 	{
 		using var run = Boot("OpenMenu");
-		run.Do(Tap(Static.InGameGUIs["OpenMenu"], "Play Button"));
-		Assert.Equal(new[] { "Main Scene" }, run.Loaded());
+		run.Do(Tap(Static.InGameGUIs["OpenMenu"], "Play Button") + "\nframes 100");
+		Assert.DoesNotContain(LogSink.Lines, l => l.StartsWith("Error"));
+		Assert.Equal(new[] { "Main Scene", "Unloader", "LevelLoader", "NarrativeLoader", "AssetLoader", "Main Scene" }, run.Loaded());
+		Assert.Equal("diner", Static.GameNavigator.CurrentLevel);
+		Assert.NotNull(Static.LevelData);
 	}
 
 	[Fact]

@@ -69,8 +69,8 @@ public class WorldTests
 	static void GoTo(Run run, string world, string fromLevel = null)
 	{
 		var navigator = Static.GameNavigator;
-		navigator.currentStep = new Step { world = navigator.CurrentWorld, level = fromLevel, scene = fromLevel == null ? navigator.CurrentWorld : GameNavigator.LevelScene };
-		navigator.CurrentLevel = string.Empty;
+		navigator.currentStep = new Step { world = navigator.CurrentWorld, scene = fromLevel == null ? navigator.CurrentWorld : GameNavigator.LevelScene };
+		navigator.CurrentLevel = fromLevel ?? string.Empty;
 		navigator.CurrentWorld = world;
 		navigator.Forward(Transition.Overworld);
 		run.Frames(40);
@@ -156,8 +156,11 @@ public class WorldTests
 		var chuck = Static.Player.GetComponent<MuseumPlayerControl>();
 		var tracking = Camera.main.GetComponent<TrackingCamera>();
 
-		TapWorld(run, new Vector3(-4, 0.1f, -2));
+		TapWorld(run, new Vector3(4.5f, 0.1f, -9.9f));
 		run.Frames(75);
+		Assert.True(chuck.transform.position.XZDistance(new Vector3(4.5f, 0, -9.9f)) < 0.1f);
+		TapWorld(run, new Vector3(-4, 0.1f, -2));
+		run.Frames(150);
 		Assert.True(chuck.transform.position.XZDistance(new Vector3(-4, 0, -2)) < 0.1f);
 		TapWorld(run, new Vector3(14, 0.1f, -2));
 		run.Frames(10);
@@ -180,6 +183,12 @@ public class WorldTests
 		run.Frames(90);
 		Assert.Null(chuck.exhibitProxy);
 		Assert.Null(tracking.targetCamera);
+
+		TapProxy(run, "samurai");
+		run.Frames(150);
+		run.Do("back\nframes 40");
+		Assert.Equal("nicevilleworld", Application.loadedLevelName);
+		Assert.Empty(BarButtons());
 	}
 
 	// 5
@@ -188,7 +197,7 @@ public class WorldTests
 	{
 		using var run = Boot(IntroPlayed, StoryDone("diner"));
 		GoTo(run, "nicevilleworld", "diner");
-		Assert.Equal("The diner is safe.", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("diner_complete 1", Comic(Host.Scenes.World.OverworldComic));
 		NextPanel(run);
 		NextPanel(run);
 		Assert.Null(Comic(Host.Scenes.World.OverworldComic));
@@ -217,13 +226,13 @@ public class WorldTests
 		var kraus = GameObject.Find("MuseumKrausRC(Clone)");
 		Assert.True(kraus.transform.position.XZDistance(museum.krauseMidWayPoint.position) < 0.5f);
 		Assert.NotNull(GameObject.Find("Portal(Clone)"));
-		Assert.Equal("Kraus: So you beat my samurai.", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("kraus_at_mid_AddOn 1", Comic(Host.Scenes.World.OverworldComic));
 		Assert.False(museum.Chuck.GetComponent<MuseumPlayerControl>().canMove);
 
 		NextPanel(run);
 		NextPanel(run);
 		run.Frames(90);
-		Assert.Equal("Kraus is gone through the portal.", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("after_kraus_leaves_AddOn 1", Comic(Host.Scenes.World.OverworldComic));
 		NextPanel(run);
 		NextPanel(run);
 		run.Frames(40);
@@ -241,7 +250,7 @@ public class WorldTests
 		Static.GameNavigator.CurrentLevel = "samurai";
 		Static.GameNavigator.Forward(Transition.Level);
 		run.Frames(100);
-		Assert.Equal("The museum after hours.", Comic(Host.Scenes.World.NightComic));
+		Assert.Equal("samurai_night1 1", Comic(Host.Scenes.World.NightComic));
 		NextPanel(run);
 		NextPanel(run);
 		Assert.Null(Comic(Host.Scenes.World.NightComic));
@@ -280,17 +289,17 @@ public class WorldTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Show_Coin_Reward"));
 		TapProxy(run, "diner");
 		run.Frames(15);
-		Assert.Equal("The diner is safe.", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("diner_complete 1", Comic(Host.Scenes.World.OverworldComic));
 		NextPanel(run);
 		NextPanel(run);
-		Assert.Equal("A gift for Chuck: free coins!", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("free_coins 1", Comic(Host.Scenes.World.OverworldComic));
 		Host.Game.Quit();
 
 		run.Boot();
 		run.Frames(30);
 		TapProxy(run, "diner");
 		run.Frames(15);
-		Assert.Equal("A gift for Chuck: free coins!", Comic(Host.Scenes.World.OverworldComic));
+		Assert.Equal("free_coins 1", Comic(Host.Scenes.World.OverworldComic));
 		NextPanel(run);
 		var saved = new AllTriggerStates();
 		saved.LoadData("nicevilleworld");

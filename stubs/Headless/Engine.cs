@@ -201,11 +201,17 @@ namespace UnityEngine.Headless
 				startQueue.Clear();
 				foreach (var mb in list)
 				{
-					if (!Running(mb) || mb.started) continue;
+					if (!Running(mb) || mb.started || Dying(mb)) continue;
 					mb.started = true;
 					if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
 				}
 			}
+		}
+
+		// Destroyed this frame (itself or an object above it): it goes at the end of the frame without having started.
+		static bool Dying(Component c)
+		{
+			return destroyQueue.Any(d => d.Value <= Time.time && (d.Key == c || (d.Key is GameObject go && c.transform.IsChildOf(go.transform))));
 		}
 
 		static void Broadcast(string message)
@@ -375,6 +381,8 @@ namespace UnityEngine.Headless
 				Application.loadedLevelName = load.Key;
 				Debug.Log("Loaded scene '" + load.Key + "'" + (load.Value ? " (additive)" : ""));
 				Deferred(scenes[load.Key]);
+				if (!load.Value)
+					foreach (var go in objects.Where(g => g && g.active).ToList()) SendMessage(go, "OnLevelWasLoaded", scenes.Keys.ToList().IndexOf(load.Key));
 			}
 		}
 

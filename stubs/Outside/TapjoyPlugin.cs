@@ -7,12 +7,6 @@ public static class TapjoyPlugin
 	// The offer wall's count of the player's points, kept beside the saved game (it starts at nothing).
 	const string pointsKey = "TapjoyPlugin.TapPoints";
 
-	/// <summary>Answers with the points held.</summary>
-	public static void GetTapPoints(Action<int> received)
-	{
-		received(PlayerPrefs.GetInt(pointsKey, 0));
-	}
-
 	/// <summary>Awards (amount above 0) or spends (below 0) points; spending more than is held fails, and changes nothing.</summary>
 	public static void SyncTapPoints(int amount, Action<string> succeeded, Action<string> failed)
 	{

@@ -233,7 +233,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			return distance <= maxDistance;
+			return !float.IsInfinity(distance) && distance <= maxDistance;
 		}
 
 		void RaySphere(Vector3 o, Vector3 d, Vector3 c, ref float distance, ref Vector3 normal)
