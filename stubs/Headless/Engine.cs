@@ -382,7 +382,10 @@ namespace UnityEngine.Headless
 				Debug.Log("Loaded scene '" + load.Key + "'" + (load.Value ? " (additive)" : ""));
 				Deferred(scenes[load.Key]);
 				if (!load.Value)
-					foreach (var go in objects.Where(g => g && g.active).ToList()) SendMessage(go, "OnLevelWasLoaded", scenes.Keys.ToList().IndexOf(load.Key));
+				{
+					int index = scenes.Keys.ToList().IndexOf(load.Key);
+					foreach (var go in objects.Where(g => g && g.active).ToList()) SendMessage(go, "OnLevelWasLoaded", index);
+				}
 			}
 		}
 

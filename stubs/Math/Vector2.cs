@@ -1,5 +1,4 @@
 // Stands in for UnityEngine.Vector2 (Unity 3.5): 2D vector, converting to and from Vector3 (z dropped / z = 0).
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -15,28 +14,6 @@ namespace UnityEngine
 		{
 			this.x = x;
 			this.y = y;
-		}
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
 		}
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
