@@ -146,6 +146,17 @@ public class WeaponTests
 		run.Frames(15);
 	}
 
+	// Chuck goes to the window, places the machine gun there and steps back (inside) while it settles.
+	static Mount PlaceTurret(Run run, global::Window window)
+	{
+		ToWindow(run, window);
+		WaitForButton(run, "MachineGun");
+		run.Do(TurretButton);
+		run.Do(Tap(new Vector3(2.5f, 0, 1)));
+		run.Frames(60);
+		return window.Mount;
+	}
+
 	// 2
 	[Theory]
 	[InlineData("Frost")]
@@ -400,12 +411,7 @@ public class WeaponTests
 		using var run = Night();
 		var window = North();
 		window.Boards.health.Kill(null);
-		ToWindow(run, window);
-		WaitForButton(run, "MachineGun");
-		run.Do(TurretButton);
-		var mount = window.Mount;
-		run.Do(Tap(new Vector3(2.5f, 0, 1)));
-		run.Frames(60);
+		var mount = PlaceTurret(run, window);
 		var blow = new DamageInfo(60, Static.LevelData, Vector3.zero);
 		window.Boards.health.DealDamage(ref blow);
 		Assert.Equal(40, mount.Health.HP);
@@ -639,12 +645,7 @@ public class WeaponTests
 	{
 		using var run = Night();
 		var window = North();
-		ToWindow(run, window);
-		WaitForButton(run, "MachineGun");
-		run.Do(TurretButton);
-		var mount = window.Mount;
-		run.Do(Tap(new Vector3(2.5f, 0, 1)));
-		run.Frames(60);
+		var mount = PlaceTurret(run, window);
 		var blow = new DamageInfo(60, Static.LevelData, Vector3.zero);
 		window.Boards.health.DealDamage(ref blow);
 		Assert.Equal(100, mount.Health.HP);
