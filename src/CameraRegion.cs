@@ -23,17 +23,18 @@ public class CameraRegion : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Colliders whose root object has either name are ignored, on entry and on exit alike.
+	/// Colliders whose root object has either name, or that carry no MuseumPlayerControl, are ignored, on
+	/// entry and on exit alike.
 	/// </summary>
 	public void OnTriggerEnter(Collider other) {
 		// for now just ignore baby's
-		if(other.transform.root.name == "MuseumKrausRC(Clone)" || other.transform.root.name == "WanderingMuseumKraus(Clone)")
+		if(other.transform.root.name == "MuseumKrausRC(Clone)" || other.transform.root.name == "WanderingMuseumKraus(Clone)" || !other.GetComponent<MuseumPlayerControl>())
 			return;
 		
 		inRegion = true;
 		timeSinceEnteredRegion = 0;
 		
-		// Assumes the entering collider itself carries MuseumPlayerControl; its root is not
+		// The entering collider itself carries MuseumPlayerControl (checked above); its root is not
 		// searched.
 		MuseumPlayerControl chuck = other.GetComponent<MuseumPlayerControl>();
 
@@ -46,7 +47,7 @@ public class CameraRegion : MonoBehaviour {
 	// Return Main Camera to the Airplay/Panning camera once we leave the region
 	public void OnTriggerExit(Collider other) {
 		// for now just ignore baby's
-		if(other.transform.root.name == "MuseumKrausRC(Clone)" || other.transform.root.name == "WanderingMuseumKraus(Clone)")
+		if(other.transform.root.name == "MuseumKrausRC(Clone)" || other.transform.root.name == "WanderingMuseumKraus(Clone)" || !other.GetComponent<MuseumPlayerControl>())
 			return;
 
 			inRegion = false;

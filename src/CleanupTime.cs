@@ -138,7 +138,9 @@ public class CleanupTime : MonoBehaviour
 			if (zombie)
 			{
 				Enemy enemy = zombie.GetComponent<Enemy>();
-				enemy.GetComponent<DeathPrefab>().prefab = bonesPrefab;
+				DeathPrefab corpse = zombie.GetComponent<DeathPrefab>();
+				if (corpse)
+					corpse.prefab = bonesPrefab;
 				if (enemy && enemy.IsInside())
 				{
 					Health health = zombie.GetComponent<Health>();

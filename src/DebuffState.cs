@@ -3,7 +3,7 @@
  * it is debuffed. Awake rewires the transitions: the parent machine's default state may now be
  * entered from this state, and this state may be entered from every sibling. SwitchToIfValid
  * records the source and switches only when debuffFlags doesn't block that type. After entry, Hit
- * turns damage into a clean kill credited to that source.
+ * turns damage into a clean kill credited to that source, until Leave ends the debuff.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -86,6 +86,11 @@ public class DebuffState : MonoBehaviour {
     void Enter()
     {
         health.Hit += Kill;
+    }
+
+    public void Leave()
+    {
+        health.Hit -= Kill;
     }
 
     void Kill(Health health, DamageInfo dmgInfo)

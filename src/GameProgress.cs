@@ -58,13 +58,15 @@ public class GameProgress : MonoBehaviour
 	}
 
     /// <summary>
-    /// Clears all player preferences.
+    /// Clears all player preferences and reloads the progress from them, so a later save keeps them clear.
     /// </summary>
     [ContextMenu("Clear all PlayerPrefs")]
     public void clearAllPlayerPrefs()
     {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
+        currentEquipment = new Hashtable();
+        LoadGame();
     }
 
     public bool GameComplete()
@@ -295,6 +297,8 @@ public class GameProgress : MonoBehaviour
 		if(currentEquipment.Count != 0){
 			
 			PlayerPrefs.SetString(Equipment_Player_Prefs_Key, JSON.JsonEncode(currentEquipment));
+		}else{
+			PlayerPrefs.DeleteKey(Equipment_Player_Prefs_Key);
 		}
 	}
 

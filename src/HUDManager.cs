@@ -127,12 +127,14 @@ public class HUDManager : MonoBehaviour {
     if (!captureAction) {
       return;
     }
-    hud[buttonName].Taps().Consume(e.Use);
+    disposables.Add(hud[buttonName].Taps().Consume(e.Use));
   }
 
   List<IDisposable> disposables = new List<IDisposable>();
 
   void Update() {
+    if (hud == null)
+      return;
     UpdateHUD();
     if (!isActive)
       return;

@@ -21,9 +21,9 @@ public class HealthTiers : MonoBehaviour {
       for (int i = 0; i < tiers.Length; i++) 
       {
         // With tiers {75, 50} and 60% health, index 0 fails and index 1 passes, returning 0;
-        // health below every threshold returns tiers.Length - 1.
+        // health above the first threshold is tier 0 too; below every threshold, tiers.Length - 1.
         if (currentHealth > tiers[i] / 100.0f)
-          return i - 1;
+          return Mathf.Max(i - 1, 0);
       }
       
       return tiers.Length - 1;

@@ -67,7 +67,7 @@ public class KnockBackAnimation : MonoBehaviour
     
     public bool IsPlaying()
     {
-        return knockState.enabled;
+        return knockState && knockState.enabled;
     }
 	
 	void Update() {

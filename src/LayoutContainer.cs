@@ -409,7 +409,11 @@ public class LayoutContainer : MonoBehaviour
         foreach (var d in disposables)
             d.Dispose();
 
-        layout.Dispose();
+        foreach (var m in materials.Values)
+            Destroy(m);
+
+        if (layout)
+            layout.Dispose();
     }
 
     void LateUpdate()

@@ -64,7 +64,7 @@ public class LightOnFire : MonoBehaviour {
 		
 		window_burn = window_burn ?? this.GetComponentInChildrenSafe<WindowBurn>();
 		
-		window_burn.enabled = true;
+		if (window_burn) window_burn.enabled = true;
 		movement.run = true;
 	}
 	

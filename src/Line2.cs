@@ -25,7 +25,7 @@ public class Line2
 	
 	public bool Intersects(Line2 otherLine)
 	{
-		return !(M - otherLine.M == 0 && B == otherLine.B);
+		return M - otherLine.M != 0;
 	}
 	
 	public Vector2 IntersectionAt(Line2 otherLine)

@@ -41,6 +41,7 @@ public class MeleeDamage : MonoBehaviour {
         
         if (dud) {
             normalDamage = 0;
+            fireDamage = 0;
         }
     }
     

@@ -90,7 +90,8 @@ public class Menu_Win_Screen : MonoBehaviour
 		score += healthScore;
 		layout.layout["HealthBonusInput"].State.OverrideText = "+" + healthScore;
 
-		var objectiveScore = (int)(Static.LevelData.ProtectedObject.GetComponentSafe<Health>().PercentHealth*100);
+		var objective = Static.LevelData.ProtectedObject.GetComponentSafe<Health>();
+		var objectiveScore = objective ? (int)(objective.PercentHealth*100) : 0;
 		score += objectiveScore;
 		layout.layout["ObjectiveBonusInput"].State.OverrideText = "+" + objectiveScore;
 

@@ -18,7 +18,7 @@ public class MoveCharacterToPosition : Trigger
         // check.
         var curPos = currentCharacter.position;
 
-        if (currentCharacter.GetComponent<SimpleCharacter>() == null)
+        if (currentCharacter.GetComponent<SimpleCharacter>() == null && replacementPrefab != null)
         {
 
             Destroy(currentCharacter.gameObject);

@@ -331,7 +331,7 @@ public class MuseumOverworld : Overworld
 		
 		Transform anim = mtrl.transform.root.GetComponent<MoveAnimation>().animation.transform;
 		
-		anim.rotation = Quaternion.LookRotation( exhibitProxy.transform.position.ReplaceY(transform.position.y) - transform.position); 
+		anim.rotation = Quaternion.LookRotation( exhibitProxy.transform.position.ReplaceY(mtrl.transform.position.y) - mtrl.transform.position); 
 		
 		StartLevelSequence(mtrl.exhibitProxy);
 		mtrl.moving = false;

@@ -81,7 +81,7 @@ public class PageLayout : ScriptableObject, IDisposable, IEnumerable<PageLayout.
 
         public override bool Equals(object obj)
         {
-            return obj is ImageData && ((ImageData)obj).item.Equals(this.item);
+            return obj is ImageData && (ImageData)obj == this;
         }
         public override int GetHashCode()
         {
@@ -515,7 +515,8 @@ public class PageLayout : ScriptableObject, IDisposable, IEnumerable<PageLayout.
             if (!cached_data.ContainsKey(key))
             {
                 var img = this.FirstOrDefault(x => x.id == key);
-                cached_data[key] = img;
+                if (img != null)
+                    cached_data[key] = img;
                 return img;
             }
             else

@@ -21,6 +21,8 @@ public class PauseMenu : MonoBehaviour
 
 		state = GetComponent<StateMachineState>();
 		
+		state.Enter -= OnEnter;
+		state.Exit -= OnExit;
 		state.Enter += OnEnter;
 		state.Exit += OnExit;
 	}

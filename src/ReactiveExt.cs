@@ -14,12 +14,13 @@ public static partial class ReactiveExt
 	{
 		return Observable.Create<IObservable<T>> (o => {
 			// Publish plus Connect gives all inner streams one shared subscription, so the input
-			// is subscribed once however many tails are open.
+			// is subscribed once however many tails are open; Connect comes last, once the Select
+			// listens, so an input that emits as it is subscribed loses nothing.
 			var i = input.Publish ();			
 			return new CompositeDisposable (
-				i.Connect (),
 				i.Select (x => Observable.Merge (Observable.Return (x), i))
-				.Subscribe (o)
+				.Subscribe (o),
+				i.Connect ()
 				);
 		});
 	}
@@ -29,10 +30,10 @@ public static partial class ReactiveExt
 		return Observable.Create<IObservable<T>> (o => {
 			var i = input.Publish ();			
 			return new CompositeDisposable (
-				i.Connect (),
 				i.Where (x => start (x))
 				.Select (x => Observable.Merge (Observable.Return (x), i))
-				.Subscribe (o)
+				.Subscribe (o),
+				i.Connect ()
 				);
 		});
 	}

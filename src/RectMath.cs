@@ -65,8 +65,8 @@ public static class RectMath
 
 	public static Rect	InverseTransformBy (this Rect r, Rect transform, bool translate)
 	{
-		transform.x *= -1;
-		transform.y *= -1;
+		transform.x *= -1 / transform.width;
+		transform.y *= -1 / transform.height;
 		transform.width = 1 / transform.width;
 		transform.height = 1 / transform.height;
 		return TransformBy (r, transform, translate);

@@ -117,7 +117,7 @@ public class SplineCamera : MonoBehaviour {
 		spline.sColor = new Color(Random.value, Random.value, Random.value);
 		for (int i =0; i < nodes; i++) {
 			Vector3 local = this.camera.transform.position;
-			Vector3 newN = new Vector3(local.x + i, local.z, local.y);
+			Vector3 newN = new Vector3(local.x + i, local.y, local.z);
 			spline.nodes.Add(newN);
 		}
 

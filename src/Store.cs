@@ -306,7 +306,7 @@ public class Store : MonoBehaviour
 	
 	private void HandleIt(ItemType type)
 	{
-		if(!showPopUp || !showYesNo)
+		if(!showPopUp && !showYesNo)
 		{
 			HighLightSelected( (int)type );
 			selectItemType.Push(type);
@@ -941,7 +941,7 @@ public class Store : MonoBehaviour
 			
 			if(currentItem != null)
 			{
-				HandleIt(currentItem.itemType);
+				HighLightSelected((int)currentItem.itemType);
 			}
 		}
 		openPopup.Push(animateIn);

@@ -62,6 +62,7 @@ public class TapjoyCurrency : MonoBehaviour
         {
             return;
         }
+        cumulativeTransaction = PlayerPrefs.GetInt(prefs_key + "TRANSACTIONS", 0);
         loaded = true;
 
     }

@@ -17,7 +17,7 @@ public class WindowBurn : MonoBehaviour {
             return;
 
         Window w = hp.transform.root.GetComponent<Window>();
-        if (w.Boarded) {
+        if (w && w.Boarded) {
             w.GetComponentInChildrenSafe<Boards>().BurnBoards(this);
         }
     }

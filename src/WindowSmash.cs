@@ -152,6 +152,7 @@ public class WindowSmash : AutoItem {
         }
 
         lastWindow = window;
+        firstSearch = false;
     }
 
     bool CloseEnoughTo(AccessToken token)

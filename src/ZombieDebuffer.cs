@@ -53,7 +53,7 @@ public class ZombieDebuffer : MonoBehaviour
 			}
 		}
 		
-		for(int i = 0; i < inCoroutines.Count; i++)
+		for(int i = inCoroutines.Count - 1; i >= 0; i--)
 			if (inCoroutines[i] == null)
 				inCoroutines.Remove(inCoroutines[i]);
 	}
@@ -68,7 +68,10 @@ public class ZombieDebuffer : MonoBehaviour
 	private IEnumerator FleshEaterDebuff(GameObject go, MonoBehaviour source, GameObject deathPrefab)
 	{
 		if(!go.transform.GetComponentInChildrenSafe<DebuffState>().SwitchToIfValid(DebuffType.FleshEater, source))
+		{
+			inCoroutines.Remove(go);
 			yield break;
+		}
 
 		var eater = go.GetComponentInChildren<DeathPrefab>();
 		eater.prefab = deathPrefab;
@@ -118,12 +121,17 @@ public class ZombieDebuffer : MonoBehaviour
 		
 		move.walk_speed = oldWalkSpeed;
 		move.run_speed= oldRunSpeed;
+		if (move)
+			inCoroutines.Remove(move.gameObject);
 	}
 
 	public IEnumerator FrostDebuff(GameObject go, MonoBehaviour source)
 	{
 		if(!go.transform.GetComponentInChildrenSafe<DebuffState>().SwitchToIfValid(DebuffType.Frost, source))
+		{
+			inCoroutines.Remove(go);
 			yield break;
+		}
 		
 		ChangeShader(go, frostBlue);
 
@@ -171,6 +179,7 @@ public class ZombieDebuffer : MonoBehaviour
 				frostZombies.Add(health);
 			}
 		}
+		go.transform.GetComponentInChildrenSafe<DebuffState>().Leave();
 		
 		if(health) {
 			Destroy(cube.gameObject);
@@ -190,7 +199,10 @@ public class ZombieDebuffer : MonoBehaviour
 	public IEnumerator MedusaDebuff(GameObject go, MonoBehaviour source)
 	{
 		if(!go.transform.GetComponentInChildrenSafe<DebuffState>().SwitchToIfValid(DebuffType.Medusa, source))
+		{
+			inCoroutines.Remove(go);
 			yield break;
+		}
 
 		Shader shaderHolder = go.transform.GetComponentInChildrenSafe<AnimationAccessor>().GetComponentInChildrenSafe<MeshRenderer>().material.shader;
 		
@@ -371,7 +383,7 @@ public class DebuffVictim
 
 	public override int GetHashCode() 
 	{
-		return (int)Mathf.Pow(victim.GetInstanceID(), debuffSource.GetInstanceID());
+		return victim.GetInstanceID();
 	}
 	
 	public override bool Equals(object obj) 

@@ -9,13 +9,15 @@ public class LevelTests
 	static readonly string[] LevelChain = { "Unloader", "LevelLoader", "NarrativeLoader", "AssetLoader", "Main Scene" };
 	const string PauseButton = "tap 902 45", MenuBar1 = "tap 307 573", MenuBar2 = "tap 422 573", MenuBar3 = "tap 538 573", MenuBar4 = "tap 653 573";
 
-	/// <summary>Boots, goes to the given night of a level as "Play" does, and waits until the swoop is over.</summary>
-	static Run Night(string level = "diner", int night = 1, float nightLength = 180)
+	/// <summary>Boots, goes to the given night of a level (made of the given type, if one is given) as "Play" does, and waits until the swoop is over.</summary>
+	static Run Night(string level = "diner", int night = 1, float nightLength = 180, LevelType? type = null)
 	{
 		var run = new Run().Boot();
 		var navigator = Static.GameNavigator;
 		navigator.CurrentWorld = level == "diner" ? "nicevilleworld" : "museum";
 		navigator.CurrentLevel = level;
+		if (type != null)
+			navigator.GetLevelInfo(level).level_data.type = type.Value;
 		for (int i = 1; i < night; i++)
 			Static.GameProgress.GetLevel(level).LevelComplete(StarType.Bronze);
 		foreach (var n in navigator.GetLevelInfo(level).level_data.nights)
@@ -238,6 +240,23 @@ public class LevelTests
 		run.Frames(45);
 		Assert.Equal(LevelChain, run.Loaded());
 		Assert.Same(Static.CurrentLevel.level_data.nights[1], Static.CurrentLevel.Night);
+	}
+
+	// 6, a boss night other than the last, which has nothing to protect
+	[Fact]
+	public void ABossNightsWinScreenScoresItWithNoObjectiveBonus()
+	{
+		using var run = Night(type: LevelType.Boss);
+		Assert.Null(Static.LevelData.ProtectedObject);
+		float coins = Static.GameProgress.Inventory.currency;
+		LevelManager.Instance.BeginRetreat();
+		run.Frames(200);
+
+		var win = Static.InGameGUIs["Menu_Win"];
+		Assert.True(win.Visible);
+		Assert.Equal("+0", win.layout["ObjectiveBonusInput"].State.OverrideText);
+		Assert.Equal("100", win.layout["TotalScoreInput"].State.OverrideText);
+		Assert.Equal(coins + 3, Static.GameProgress.Inventory.currency);
 	}
 
 	// 6, after the third night

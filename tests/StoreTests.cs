@@ -91,6 +91,17 @@ public class StoreTests : System.IDisposable
 	}
 
 	[Fact]
+	public void WhileTheYesNoIsOpenTheCategoryStaysAndYesBuysTheItemAsked()
+	{
+		using var run = Boot(("INVENTORY_PROGRESS_KEY_CURRENCY", 5000f));
+		var store = EnterStore(run);
+		run.Do(Grenades + "\nframes 3\n" + NextItem + "\n" + Buy + "\nwait 1\n" + Turrets + "\nframes 3\n" + Yes + "\nwait 1");
+		Assert.Equal("UFO", store.currentItem.name);
+		Assert.Equal(3000, Currency);
+		Assert.True(Static.GameProgress.Owned("UFO"));
+	}
+
+	[Fact]
 	public void ACoinPackGoesToTheAndroidBridgeWhichAnswersUnpaid()
 	{
 		using var run = Boot(("INVENTORY_PROGRESS_KEY_CURRENCY", 500f));
@@ -119,6 +130,17 @@ public class StoreTests : System.IDisposable
 		Assert.Equal(0, PlayerPrefs.GetInt("TAPJOY_CURRENCY_KEY_TRANSACTIONS"));
 		run.Do("wait 4");
 		Assert.Equal(1500, Currency);
+	}
+
+	[Fact]
+	public void ThePendingTotalIsReadWhenTheOfferWallWakesBeforeTheProgressLoads()
+	{
+		using var run = Boot(("TAPJOY_CURRENCY_KEY_TRANSACTIONS", -1500));
+		FreshStatics();
+		new GameObject("Offer Wall", typeof(TapjoyCurrency));
+		Static.GameProgress.LoadGame();
+		Static.GameProgress.AddCurency(1000);
+		Assert.Equal(-500, PlayerPrefs.GetInt("TAPJOY_CURRENCY_KEY_TRANSACTIONS"));
 	}
 
 	[Fact]

@@ -233,6 +233,7 @@ public class UiTests
 		Assert.Equal(c, RectMath.Lerp(1f, a, b, c));
 		Assert.Equal(new Rect(10, 40, 20, 40), new Rect(1, 2, 2, 2).TransformBy(new Rect(0, 0, 10, 20), false));
 		Assert.Equal(new Rect(1, 2, 2, 2), new Rect(10, 40, 20, 40).InverseTransformBy(new Rect(0, 0, 10, 20), false));
+		Assert.Equal(new Rect(1, 2, 2, 2), new Rect(1, 2, 2, 2).TransformBy(new Rect(10, 20, 10, 20), true).InverseTransformBy(new Rect(10, 20, 10, 20), true));
 	}
 
 	[Fact]

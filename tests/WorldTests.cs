@@ -174,11 +174,23 @@ public class WorldTests
 		Assert.True(Static.InGameGUIs["LevelInfo"].Visible);
 		Assert.Equal(new[] { "Button_1", "Button_3", "Button_4" }, BarButtons());
 		Assert.False(chuck.canMove);
+		// he faces the exhibit from its stand
+		Assert.True(Vector3.Distance(Vector3.forward, chuck.GetComponent<MoveAnimation>().animation.transform.forward) < 0.01f);
 
 		run.Do(MenuBack);
 		run.Frames(30);
 		Assert.Same(samurai.associatedCamera, tracking.targetCamera);
 		Assert.True(chuck.canMove);
+		// anything else passing through the region leaves Chuck and the camera as they are
+		var stray = new GameObject("Stray", typeof(Rigidbody), typeof(BoxCollider));
+		stray.GetComponent<Rigidbody>().isKinematic = true;
+		stray.transform.position = samurai.outsideTarget.position;
+		run.Frames(5);
+		stray.transform.position += new Vector3(0, 0, -10);
+		run.Frames(5);
+		Assert.Same(samurai, chuck.exhibitProxy);
+		Assert.Same(samurai.associatedCamera, tracking.targetCamera);
+		Assert.DoesNotContain(LogSink.Lines, l => l.StartsWith("Error"));
 		TapWorld(run, new Vector3(-4, 0.1f, 0));
 		run.Frames(90);
 		Assert.Null(chuck.exhibitProxy);

@@ -172,11 +172,15 @@ public class ZombieTests
 		Assert.All(hits, h => Assert.Equal("Fireball(Clone)", h));
 		ninja.GetComponent<Health>().Kill(Static.Player);
 
-		// the pounder smashes boarded ones in one blow
+		// the pounder smashes boarded ones in one blow, once: stopped after it, he still climbs in there
 		var pounder = Spawn("Pounder", new Vector3(8.5f, 0, 0));
 		Assert.True(Until(run, () => broke.Count == 2, 400));
 		Assert.Equal("Pound", broke[1]);
 		Assert.All(hits, h => Assert.Equal("Fireball(Clone)", h));
+		Assert.True(Until(run, () => !pounder.GetComponentInChildren<WindowSmash>().Running, 100));
+		ZombieDebuffer.AddDebuff(new DebuffVictim(pounder, BulletType.Alt_Frost, new GameObject("Frost Shell").AddComponent<DelayKill>()));
+		Assert.True(Until(run, () => pounder.GetComponent<Enemy>().IsInside(), 600));
+		Assert.Equal(2, broke.Count);
 		pounder.GetComponent<Health>().Kill(Static.Player);
 
 		// the charger runs up from the charge start and rams them
@@ -349,6 +353,33 @@ public class ZombieTests
 		Assert.False(stunned.Active);
 		run.Frames(4 * 30);
 		Assert.NotEqual(at, zombie.transform.position);
+		// thawed, it takes a blow as any zombie does
+		Hit(zombie, 1);
+		run.Frames(1);
+		Assert.True(zombie);
+		Assert.Equal(29, zombie.GetComponent<Health>().HP);
+	}
+
+	// rules: a debuff refused or spent leaves the zombie open to the next one
+	[Fact]
+	public void ARefusedOrSpentDebuffLeavesTheZombieOpenToTheNext()
+	{
+		using var run = Night();
+		var shell = new GameObject("Frost Shell").AddComponent<DelayKill>();
+		Kind("Zombie").debuffFlags.frost = true;
+		var zombie = Spawn("Zombie", new Vector3(-8.5f, 0, 8));
+		run.Frames(30);
+		ZombieDebuffer.AddDebuff(new DebuffVictim(zombie, BulletType.Alt_Frost, shell));
+		run.Frames(2);
+		ZombieDebuffer.AddDebuff(new DebuffVictim(zombie, BulletType.Alt_Slowmo, shell));
+		run.Frames(2);
+		Assert.Equal(6, zombie.GetComponent<Health>().HP, 1);
+
+		// the slow is over after 9 seconds
+		run.Frames(10 * 30);
+		ZombieDebuffer.AddDebuff(new DebuffVictim(zombie, BulletType.Alt_Medusa, shell));
+		run.Frames(2);
+		Assert.True(zombie.transform.Find("States/Stunned").GetComponent<StateMachineState>().Active);
 	}
 
 	// rules: a wave deals out its quantities, as many as it totals
