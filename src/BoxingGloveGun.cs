@@ -71,7 +71,7 @@ public class BoxingGloveGun : MonoBehaviour
 
         if (hitSomething)
         {
-            anim.Play();
+            if (anim) anim.Play();
             StartCoroutine(ThrowGloveInternal());
         }
     }

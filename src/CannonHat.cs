@@ -7,7 +7,7 @@ public class CannonHat : Mount
 {
     public Transform cannonBody;
     private CannonHatSpot cannonHatSpot;
-    private ParticleEmitter[] particles;
+    private ParticleEmitter[] particles = new ParticleEmitter[0];
     public GameObject impact;
     
     private void Start()
@@ -182,7 +182,10 @@ public class CannonHat : Mount
         {
             bullet.impactPrefab = impact;
         }
-        muzzleFlash.Appear();
+        if (muzzleFlash)
+        {
+            muzzleFlash.Appear();
+        }
         bullet.Activate(bulletSpawn.position, target - bulletSpawn.position);
     }
 }

@@ -34,7 +34,7 @@ public partial class FrostHelper : MonoBehaviour
     {
         foreach (Renderer renderer in enemy.GetComponentsInChildren<Renderer>())
         {
-            renderer.material = new Material("FX_tendrils");
+            renderer.material = Resources.Load("FX_tendrils", typeof(Material)) as Material;
         }
         StartCoroutine(WaitThenDie(enemy));
     }

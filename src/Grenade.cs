@@ -159,7 +159,7 @@ public class Grenade : MonoBehaviour
 	private void TriggerStrike (Collider other)
 	{
 		//for detonate on contact
-		if (type.data.detonateOnImpact == false && canDamage == false && !throwing && other.GetComponent<Enemy>())  
+		if (type.data.detonateOnImpact == false && canDamage == false && !throwing && !explosion && other.GetComponent<Enemy>())  
 		{
 			SpawnImpact();		
 			SpawnExplosion();

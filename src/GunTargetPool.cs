@@ -10,6 +10,10 @@ public class GunTargetPool : MonoBehaviour {
         SetupPool();
         Static.Input.EnemyClicked += ShowTarget;
     }
+
+    void OnDestroy() {
+        Static.Input.EnemyClicked -= ShowTarget;
+    }
     
     void SetupPool() {
         GameObject parent = new GameObject("GunTargetPool");

@@ -36,7 +36,7 @@ public class MedusaHelper : MonoBehaviour
         }
         foreach (Renderer renderer in enemy.GetComponentsInChildren<Renderer>())
         {
-            renderer.material = new Material("FX_tendrils");
+            renderer.material = Resources.Load("FX_tendrils", typeof(Material)) as Material;
         }
         StartCoroutine(WaitThenDie(enemy));
     }

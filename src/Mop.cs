@@ -119,7 +119,7 @@ public class Mop : UsableItem, IHUDRegistrant {
         movement.Target = goo.transform;
         
         while (true) {
-            if (!movement.Moving || Vector3.Distance(transform.position, goo.transform.position) < radius) {
+            if (!goo || !movement.Moving || Vector3.Distance(transform.position, goo.transform.position) < radius) {
                 movingToGoo = false;
                 yield break;
             }

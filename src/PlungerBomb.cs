@@ -139,7 +139,7 @@ public class PlungerBomb : MonoBehaviour, IMount
         }
 
         anatomy.FindFace();
-        Transform face = enemy.GetComponent<ZombieAnatomy>().face;
+        face = enemy.GetComponent<ZombieAnatomy>().face;
         if (!face)
         {
             Debug.LogError("zombie has no face!", this);

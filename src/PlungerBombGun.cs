@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Linq;
 
 public class PlungerBombGun : MonoBehaviour
 {
@@ -48,18 +49,19 @@ public class PlungerBombGun : MonoBehaviour
 
             RaycastHit[] hits = Physics.RaycastAll(aimer.transform.position, aimer.transform.forward.normalized, shotDistance);
             Debug.DrawRay(aimer.transform.position, aimer.transform.forward.normalized * shotDistance);
-            foreach (RaycastHit h in hits)
+            foreach (RaycastHit h in hits.OrderBy(x => x.distance))
             {
                 if (h.transform.GetComponent<Wall>())
                     not_blocked = true;
 
-                if (h.transform.GetComponent<Enemy>() && !not_blocked)
+                if (h.transform.GetComponent<Enemy>() && !not_blocked && !could_reach)
                 {
-                    target = h.transform;
-
                     ZombieAnatomy an = h.transform.GetComponent<ZombieAnatomy>();
                     if (an && an.face == null)
+                    {
+                        target = h.transform;
                         could_reach = true;
+                    }
                 }
             }
 

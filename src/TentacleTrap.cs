@@ -53,7 +53,8 @@ public class TentacleTrap : MonoBehaviour, IMount
 
         foreach (var x in trapped)
         {
-            x.gameObject.CleanKill(this);
+            if (x)
+                x.gameObject.CleanKill(this);
         }
 
         trapped.Clear();

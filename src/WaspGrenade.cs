@@ -55,7 +55,8 @@ public class WaspGrenade : Grenade {
         
         DamageInfo dmg = new DamageInfo(type.data.damage, this, Vector3.zero);
         enemy.GetComponent<Health>().DealDamage(ref dmg);
-        ai.useLastBehaviour = false;
+        if (ai)
+            ai.useLastBehaviour = false;
         if (move) {
             move.run = was_running;
         }

@@ -148,6 +148,7 @@ public class WeaponAnimation : MonoBehaviour
             foreach (var state in clips.Select(c => cachedAnimation[c.name])) {
                 if (state == null || ReferenceEquals(state, null)) {
                     Debug.LogWarning(gameObject.name + " " + state + " clip is null");
+                    continue;
                 }
                 state.speed = value;
             }

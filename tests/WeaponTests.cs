@@ -389,6 +389,46 @@ public class WeaponTests
 		Assert.False(mount.gameObject.active);
 	}
 
+	// Rules: the plunger bomb aims at the nearest zombie on its line with no plunger on its face, and a plunger
+	// caught by another zombie on the way is that one's
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ThePlungerBombAimsAtTheNearestFreeFaceAndBelongsToTheFaceItStrikes(bool nearHasPlunger)
+	{
+		using var run = Night("samurai", "PlungerBomb");
+		var window = North();
+		ToWindow(run, window);
+		WaitForButton(run, "MachineGun");
+		run.Do(TurretButton);
+		var near = Zombie(window.OutsideTarget + Vector3.back * 0.2f, 1000).GetComponent<ZombieAnatomy>();
+		var far = Zombie(window.OutsideTarget + Vector3.forward * 2, 1000).GetComponent<ZombieAnatomy>();
+		(nearHasPlunger ? near : far).FindFace();
+		PlungerBomb bomb = null;
+		for (int i = 0; i < 300 && !bomb; i++, run.Frames(1))
+			bomb = (PlungerBomb)Object.FindObjectOfType(typeof(PlungerBomb));
+		Assert.Same((nearHasPlunger ? far : near).face, bomb.face);
+		run.Frames(30);
+		Assert.Same(near.face, bomb.face);
+	}
+
+	// Rules: a grenade that bursts on contact bursts once on the zombie standing in it
+	[Fact]
+	public void AContactGrenadeBurstsOnceOnTheZombieInIt()
+	{
+		using var run = Night("samurai", "Gnawer");
+		var window = North();
+		ToWindow(run, window);
+		var type = Static.Inventory.playerData.grenadeType;
+		type.data.detonateOnImpact = false;
+		Zombie(window.GrenadeTarget);
+		WaitForButton(run, "Grenade");
+		run.Do(GrenadeButton);
+		run.Frames(90);
+		var grenade = (Grenade)Object.FindObjectOfType(typeof(Grenade));
+		Assert.Single(grenade.GetComponentsInChildren<Transform>(), t => t.name == type.explosion.name + "(Clone)");
+	}
+
 	// 6, the cannon hat
 	[Fact]
 	public void TheCannonHatSitsOnChucksHeadAndFiresAtZombiesItsBarrelMeets()

@@ -54,5 +54,8 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+		/// <summary>Art is not part of this: a material asked for by name is a blank placeholder of that name.</summary>
+		public static Object Load(string path, Type type) { return type == typeof(Material) ? new Material(Shader.Find("Diffuse")) { name = path } : null; }
 	}
 }
