@@ -444,6 +444,22 @@ public class WeaponTests
 		Assert.True(zombie.HP < 1000);
 	}
 
+	// 6, a cannon hat with no spot on Chuck to sit on and no muzzle flash
+	[Fact]
+	public void ACannonHatWithNoSpotAndNoMuzzleFlashStillFires()
+	{
+		using var run = Night("samurai", "CannonHat");
+		Object.Destroy(Object.FindObjectOfType(typeof(CannonHat)));
+		Object.DestroyImmediate(Static.Player.GetComponent<CannonHatSpot>());
+		var hat = ((GameObject)Object.Instantiate(Static.TypesToPrefabs.RetrieveMount(MountType.CannonHat), new Vector3(0, 1.6f, 0), Quaternion.identity)).GetComponent<CannonHat>();
+		hat.type = Static.Inventory.playerData.turretType;
+		Object.DestroyImmediate(hat.GetComponentInChildren<MuzzleFlash>().gameObject);
+		var zombie = Zombie(new Vector3(0, 0, 2.5f), 1000).GetComponent<Health>();
+		for (int i = 0; i < 300 && zombie.HP == 1000; i++)
+			run.Frames(1);
+		Assert.True(zombie.HP < 1000);
+	}
+
 	// 6, broken and repaired
 	[Fact]
 	public void ATurretAtAnOpenWindowTakesTheBlowsSmokesWhenBrokenAndTheWrenchMendsIt()
