@@ -1,7 +1,7 @@
 /*
  * A cleaning tool: mop, vacuum or roomba (type). Mop copies the hit damage, stroke speeds and reach
  * and puts modelPrefab in Chuck's hand; the roomba is roombaBehaviourPrefab carrying modelPrefab,
- * deployed with the HUD button buttonName. BrilarelCleaningTool is another name for it.
+ * deployed with the HUD button buttonName.
  */
 using UnityEngine;
 
