@@ -54,11 +54,11 @@ public class Bullet : MonoBehaviour
             Deactivate();
         }
     }
-    public void Redirect(Vector3 dir)
+    public void Redirect(Vector3 point)
     {
         // Takes a world point to aim at, not a direction; the new direction is used on the next
         // movement step.
-        direction = (dir - transform.position).normalized;
+        direction = (point - transform.position).normalized;
         transform.LookAt(transform.position + direction);
     }
 
