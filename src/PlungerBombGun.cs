@@ -45,16 +45,16 @@ public class PlungerBombGun : MonoBehaviour
         if (!shooting)
         {
             bool could_reach = false;
-            bool not_blocked = false;
+            bool blocked = false;
 
             RaycastHit[] hits = Physics.RaycastAll(aimer.transform.position, aimer.transform.forward.normalized, shotDistance);
             Debug.DrawRay(aimer.transform.position, aimer.transform.forward.normalized * shotDistance);
             foreach (RaycastHit h in hits.OrderBy(x => x.distance))
             {
                 if (h.transform.GetComponent<Wall>())
-                    not_blocked = true;
+                    blocked = true;
 
-                if (h.transform.GetComponent<Enemy>() && !not_blocked && !could_reach)
+                if (h.transform.GetComponent<Enemy>() && !blocked && !could_reach)
                 {
                     ZombieAnatomy an = h.transform.GetComponent<ZombieAnatomy>();
                     if (an && an.face == null)
