@@ -125,11 +125,11 @@ public class iZoombot : MonoBehaviour, IHUDRegistrant
 		Health health = goo.GetComponent<Health>();
 		time = 0;
 
-		float timeSinceFirstSoundPlayed = Time.realtimeSinceStartup;
+		float startSoundPlayedAt = Time.realtimeSinceStartup;
 
 		while (true)
 		{
-		    if (vacStartSound && Time.realtimeSinceStartup - timeSinceFirstSoundPlayed > vacStartSound.length && middleSoundDisposable == null && !Static.Pause.Paused) {
+		    if (vacStartSound && Time.realtimeSinceStartup - startSoundPlayedAt > vacStartSound.length && middleSoundDisposable == null && !Static.Pause.Paused) {
 		        middleSoundDisposable = Static.SoundMaster.PlayCancellableLoopingSFX(vacMiddleSound);
 		    }
 
