@@ -8,9 +8,9 @@ public class DummyShotgun : MonoBehaviour
 	void Start () 
 	{
 		GameObject chosenGun = Static.Inventory.playerData.bulletType.weapon;
-		Transform gunStuff = transform.root.GetComponentInChildrenSafe<Hardpoints>().hand;
-		gunModel = Generics.Duplicate(chosenGun, gunStuff);
-		gunModel.transform.parent = gunStuff;
+		Transform hand = transform.root.GetComponentInChildrenSafe<Hardpoints>().hand;
+		gunModel = Generics.Duplicate(chosenGun, hand);
+		gunModel.transform.parent = hand;
 		gunModel.transform.localScale = Vector3.one;
 	}
 }

@@ -59,10 +59,10 @@ public class Grenade : MonoBehaviour
 		flat.eulerAngles = new Vector3(0, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
 		transform.rotation = flat;
 
-		Vector3 target2 = target;
+		Vector3 targetPosition = target;
 		
 		//raised slighlty to ground
-		Target = new Vector3(target2.x, target2.y + type.data.heightOffGround, target2.z);
+		Target = new Vector3(targetPosition.x, targetPosition.y + type.data.heightOffGround, targetPosition.z);
 		
 		//start moving towards target
 		startPosition = transform.position;

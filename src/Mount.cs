@@ -297,7 +297,7 @@ public class Mount : MonoBehaviour, IMount
 
             if (seeking)
             {
-                var enteredIf = false;
+                var foundTarget = false;
                 Vector3? target = null;
                 foreach (var enemy in Static.LevelData.ZombieSpawner.Zombies)
                 {
@@ -306,12 +306,12 @@ public class Mount : MonoBehaviour, IMount
                         if (target == null || (Vector3.Distance(enemy.transform.position, transform.position) < Vector3.Distance((Vector3)target, transform.position)))
                         {
                             target = enemy.transform.position;
-                            enteredIf = true;
+                            foundTarget = true;
                         }
                     }
 
                 }
-                if (enteredIf)
+                if (foundTarget)
                 {
                     target -= transform.position;
 
