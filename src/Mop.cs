@@ -16,7 +16,7 @@ public class Mop : UsableItem, IHUDRegistrant {
     public XoobisCleaningTool xoobisData;
     
     
-    private WeaponAnimation animation;
+    private WeaponAnimation weaponAnimation;
     private StateMachineState tool_state;
     [SerializeField]
     private StateMachineState move_state;
@@ -48,8 +48,8 @@ public class Mop : UsableItem, IHUDRegistrant {
         movement = transform.root.GetComponent<Movement>();
         tool_state = GetComponent<StateMachineState>();
         tool_state.Exit += CleanUp;
-        animation = GetComponent<WeaponAnimation>();
-        animation.Hit += Hit;
+        weaponAnimation = GetComponent<WeaponAnimation>();
+        weaponAnimation.Hit += Hit;
         Static.HUDManager.RegisterButton(this, button_name, true);
         Static.HUDManager.mop = this;
         
@@ -182,7 +182,7 @@ public class Mop : UsableItem, IHUDRegistrant {
     }
     
     private YieldInstruction Thrust(Goo goo) {
-        state = animation.Attack(goo.Health);
+        state = weaponAnimation.Attack(goo.Health);
         return state;
     }
     
@@ -207,10 +207,10 @@ public class Mop : UsableItem, IHUDRegistrant {
     
     private void Update() {
         fast_timer -= Time.deltaTime;
-        if (animation == null) {
+        if (weaponAnimation == null) {
             return;
         }
-        animation.Speed = fast_timer > 0f ? fast_speed : slow_speed;
+        weaponAnimation.Speed = fast_timer > 0f ? fast_speed : slow_speed;
     }
     
     private void Hit(object a, Health gooHealth) {
@@ -224,7 +224,7 @@ public class Mop : UsableItem, IHUDRegistrant {
     
     public void CleanUp() {
         mopping = false;
-        animation.Cancel();
+        weaponAnimation.Cancel();
         
         if (middleSoundDisposable != null) {
             Static.SoundMaster.FadeSourceOut(middleSoundDisposable, 0.1f);
