@@ -24,7 +24,7 @@ public class iZoombotController : MonoBehaviour
         currentBot.InitUsingXoobisData(xoobisData);
         currentBot.gameObject.SetActiveRecursively(false);
 
-        hud[xoobisData.buttonName].Taps().Select(e=>new {e = e, nearestGoo = Static.LevelData.GooManager.NearestGoo(transform.position)}).Select(a=>a.e).Consume(currentBot.Deploy);
+        hud[xoobisData.buttonName].Taps().Consume(currentBot.Deploy);
     }
 
 	
