@@ -213,7 +213,7 @@ public class GrenadeCommander : MonoBehaviour, IHUDRegistrant
 		TypesToPrefabs typesToPrefabs = Static.TypesToPrefabs;
 		yield return new WaitForSeconds(.3f);
 		
-		GameObject newGrenade = (typesToPrefabs.RetrieveGrenade(Static.Inventory.playerData.grenadeType.data.grenadeType)).Duplicate(grenadeSpawn.position, Quaternion.identity);
+		GameObject newGrenade = typesToPrefabs.RetrieveGrenade(Static.Inventory.playerData.grenadeType.data.grenadeType).Duplicate(grenadeSpawn.position, Quaternion.identity);
 		Grenade grenadeBehaviour = newGrenade.transform.GetComponentInChildrenSafe<Grenade>();
 		grenadeBehaviour.type = Static.Inventory.playerData.grenadeType;
 		

@@ -23,9 +23,7 @@ public class MachineGunDeployer : MonoBehaviour, IHUDRegistrant
 
     private void CreateMachineGun()
     {
-        TypesToPrefabs ttp = Static.TypesToPrefabs;
-
-        prefab = ttp.RetrieveMount(Static.Inventory.playerData.turretType.mountType).GetComponent<Mount>();
+        prefab = Static.TypesToPrefabs.RetrieveMount(Static.Inventory.playerData.turretType.mountType).GetComponent<Mount>();
         gun = Instantiate(prefab, Vector3.zero, Quaternion.identity) as Mount;
         gun.type = Static.Inventory.playerData.turretType;
         if (!gun.GetComponent<CannonHat>())

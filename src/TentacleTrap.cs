@@ -143,7 +143,7 @@ public class TentacleTrap : MonoBehaviour, IMount
             Health h = t.GetComponent<Health>();
             if(h)
             {
-                var g = Generics.Duplicate(impactEffect,t);
+                Generics.Duplicate(impactEffect,t);
 
                 DamageInfo d = new DamageInfo(h.max_hp, this, transform.forward);
                 h.DealDamage(ref d);

@@ -121,7 +121,7 @@ public class WeaponAnimation : MonoBehaviour
         clips.Clear();
         for (int i = 0; i < attackClips.Count; i++) {
             var c = attackClips[i];
-            var timing = (AnimationTiming) null;
+            AnimationTiming timing = null;
             foreach (AnimationTiming possible_timing in timings) {
                 if (possible_timing.name.CompareStripped(c.name)) {
                     timing = possible_timing;
