@@ -10,7 +10,7 @@ public class WonVSLastBoss : MonoBehaviour {
 	}
 	
 	public void WonLastLevel() {
-		BrilarelLevel data = Static.CurrentLevel.level_data;
+		XoobisLevel data = Static.CurrentLevel.level_data;
 		Debug.Log (data.levelCompleteAchievement.crystalID);
 
 				StartCoroutine(WonLastLevelInternal());
