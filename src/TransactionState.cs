@@ -1,0 +1,8 @@
+public enum TransactionState {
+	None,
+	Unavailable,
+	InProgress,
+	Success,
+	Cancel,
+	Fail
+}
