@@ -53,8 +53,8 @@ public class CameraRegion : MonoBehaviour {
 			inRegion = false;
 		Static.Events.OnReturnToPanningMode(this);
 		
-		MuseumPlayerControl chuckebaby = other.GetComponent<MuseumPlayerControl>();
-		chuckebaby.exhibitProxy = null;
+		MuseumPlayerControl chuck = other.GetComponent<MuseumPlayerControl>();
+		chuck.exhibitProxy = null;
 	}
 
 	void Update() {

@@ -46,16 +46,16 @@ public class MuseumOverworld : Overworld
 		
 		Static.Events.LevelProxyClicks += ProxyClicked;
 		
-		GameObject gameObject = GameObject.Find("MuseumModel");
+		GameObject museumModel = GameObject.Find("MuseumModel");
 		Static.GameNavigator.GetLevelsByWorld(overworld.worldName.ToLower().Trim());
 		
-          museum = gameObject.GetComponent<Museum>();
+          museum = museumModel.GetComponent<Museum>();
 		
 		
 		Transform muse = museum.transform;
-        Transform pontsMesh = GetGameObjectByName(muse, "Nav_Mesh");
+        Transform navMesh = GetGameObjectByName(muse, "Nav_Mesh");
         
-		Static.NavMeshDispenser.LevelNavMesh = pontsMesh.GetComponent<NavMesh>();
+		Static.NavMeshDispenser.LevelNavMesh = navMesh.GetComponent<NavMesh>();
 		
 		
 		levelInfo = Static.InGameGUIs["LevelInfo"];
@@ -69,11 +69,11 @@ public class MuseumOverworld : Overworld
 		
 		if(Static.GameProgress.LastBossComplete())
 		{
-			SpawnKlaus(new Vector3(10.1f,0,.1f));
+			SpawnKraus(new Vector3(10.1f,0,.1f));
 		}
 		else if(!Static.GameProgress.GameComplete() || Static.GameNavigator.currentStep.wasSuccess)
 		{
-			SpawnKlaus(new Vector3(10.1f,0,.1f));
+			SpawnKraus(new Vector3(10.1f,0,.1f));
 		}	
 		
 		else if(Static.GameProgress.GameComplete())
@@ -148,8 +148,8 @@ public class MuseumOverworld : Overworld
 			startLevel = false;
 			StartCoroutine(StartLevelSequenceInternal());
 		}
-		var el = Static.GameProgress.GetLatestLevelUnlock();
-		if(el == "diner")
+		var latestUnlock = Static.GameProgress.GetLatestLevelUnlock();
+		if(latestUnlock == "diner")
 		{
 			Static.GameProgress.SaveAquisition("MILKHACK");
 		}
@@ -200,7 +200,7 @@ public class MuseumOverworld : Overworld
 		 
 	}
 	
-	void SpawnKlaus(Vector3 pos)
+	void SpawnKraus(Vector3 pos)
 	{
 		kraus = Instantiate(krausPrefab, pos, Quaternion.identity) as Transform;
 	}
@@ -308,18 +308,18 @@ public class MuseumOverworld : Overworld
 	
 	IEnumerator MoveToLevelExhibit(InputProxy exhibitProxy)
 	{
-		MuseumPlayerControl mtrl = chuck.GetComponent<MuseumPlayerControl>();
+		MuseumPlayerControl control = chuck.GetComponent<MuseumPlayerControl>();
 		if(exhibitProxy.levelId == "exit")
 			yield break;
 	
-		mtrl.moving = true;
+		control.moving = true;
 		
 		Target target = exhibitProxy.outsideTarget;
-		mtrl.movement.Target = target;
-		while(mtrl.movement.Moving)
+		control.movement.Target = target;
+		while(control.movement.Moving)
 		{
 			
-			if(mtrl.movement.Target != target)
+			if(control.movement.Target != target)
 			{
 				Debug.Log("clicked out of moving to exhibit.");
 				yield break;
@@ -327,14 +327,14 @@ public class MuseumOverworld : Overworld
 			
 			yield return null;
 		}
-		mtrl.exhibitProxy = exhibitProxy;
+		control.exhibitProxy = exhibitProxy;
 		
-		Transform anim = mtrl.transform.root.GetComponent<MoveAnimation>().animation.transform;
+		Transform anim = control.transform.root.GetComponent<MoveAnimation>().animation.transform;
 		
-		anim.rotation = Quaternion.LookRotation( exhibitProxy.transform.position.ReplaceY(mtrl.transform.position.y) - mtrl.transform.position); 
+		anim.rotation = Quaternion.LookRotation( exhibitProxy.transform.position.ReplaceY(control.transform.position.y) - control.transform.position); 
 		
-		StartLevelSequence(mtrl.exhibitProxy);
-		mtrl.moving = false;
+		StartLevelSequence(control.exhibitProxy);
+		control.moving = false;
 	}
 	
 	bool startRunning = false;

@@ -188,7 +188,7 @@ public class NicevilleOverworld : Overworld
 			
 			splineCam.transform.position = p.spline.End;
 			splineCam.transform.LookAt(t);
-			CamearAtLevel();
+			CameraAtLevel();
 		}
 	}
 	
@@ -261,7 +261,7 @@ public class NicevilleOverworld : Overworld
 		new MenuController.ButtonInfo{position=1, function=Clicked_Back});
 	}
 	
-	public void CamearAtLevel()
+	public void CameraAtLevel()
 	{
 		if(selected == "credits")
 		{
@@ -443,7 +443,7 @@ public class NicevilleOverworld : Overworld
 		
 		yield return splineCam.StartCoroutine(splineCam.FollowPath(key));
 		
-		CamearAtLevel();
+		CameraAtLevel();
 	}
 	
     public void GoToLevel()
