@@ -188,14 +188,14 @@ public class GameProgress : MonoBehaviour
         {
             return StarType.Gold;
         }
-		bool gooExists = !Static.LevelData.GooManager.GooExistsInside();
+		bool noGooInside = !Static.LevelData.GooManager.GooExistsInside();
 		Health playerHealth = Static.Player.GetComponent<Health>();
 		bool playerHealthFull = playerHealth.HP >= playerHealth.max_hp - 0.001f;
 		Health protectedObjHealth = Static.LevelData.ProtectedObject.GetComponentInChildrenSafe<Health>();
 		bool protectedFull = protectedObjHealth.HP >= protectedObjHealth.max_hp - 0.001f;
 		
 		int star = 0;
-		if(gooExists)
+		if(noGooInside)
 			star ++;
 		if(playerHealthFull)
 			star ++;

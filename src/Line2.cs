@@ -36,8 +36,8 @@ public class Line2
 		float divisor = M - otherLine.M;
 		if(divisor != 0)
 		{
-			float xIntercept = otherLine.B - B;
-			float intersectX = xIntercept/divisor;
+			float interceptDifference = otherLine.B - B;
+			float intersectX = interceptDifference/divisor;
 			float intersectY = GetY(intersectX);
 			intersection = new Vector2(intersectX, intersectY);
 		}

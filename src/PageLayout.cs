@@ -395,15 +395,15 @@ public class PageLayout : ScriptableObject, IDisposable, IEnumerable<PageLayout.
 
     public void DrawSprites(Func<Texture2D, Color, int, SpriteManager> manager, Func<GameObject> gos, bool enabled)
     {
-        int old_layer = 0;
+        int item_layer = 0;
         Func<Texture2D, Color, int, SpriteManager> func = ((tex, color, layer) =>
         {
-            return manager(tex, color, layer + old_layer*10);
+            return manager(tex, color, layer + item_layer*10);
         });
         for (int i = 0, c = items.Count; i < c; ++i)
         {
             var item = items[i];
-            old_layer = item.layer;
+            item_layer = item.layer;
             if (!item.drawable)
                 continue;
 
@@ -534,7 +534,7 @@ public class PageLayout : ScriptableObject, IDisposable, IEnumerable<PageLayout.
 
     public void Dispose()
     {
-        var drawables = this.Where(id => id.drawable != null).Select(id => id.drawable);
+        var drawables = this.Where(data => data.drawable != null).Select(data => data.drawable);
         foreach (var i in drawables)
         {
             i.Dispose();

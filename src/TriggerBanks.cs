@@ -52,8 +52,8 @@ public class TriggerBanks : MonoBehaviour
             var trigger = Generics.Duplicate<Trigger>(levelPrefab);
             // The cast requires levelPrefab to be a LevelCompleteNarativeTrigger; otherwise it
             // throws InvalidCastException.
-            var tt = (LevelCompleteNarativeTrigger)(trigger);
-            tt.narrativeName = narrativeName;
+            var narrativeTrigger = (LevelCompleteNarativeTrigger)(trigger);
+            narrativeTrigger.narrativeName = narrativeName;
             levelTrigger.triggers.Add(trigger);
             levelTriggers.Add(levelTrigger);
         }
@@ -94,10 +94,10 @@ public class TriggerBanks : MonoBehaviour
             // Rebuilds the saved list from the live states, which drops loaded entries for levels
             // not in this bank.
             triggerStates.states.Clear();
-            foreach (var state in levelTriggers)
+            foreach (var lt in levelTriggers)
             {
-                if (state.triggerState != null)
-                    triggerStates.states.Add(state.triggerState);
+                if (lt.triggerState != null)
+                    triggerStates.states.Add(lt.triggerState);
             }
 
             triggerStates.SaveData(world);
@@ -105,18 +105,18 @@ public class TriggerBanks : MonoBehaviour
     }
     public bool TriggersActive()
     {
-        var b = false;
+        var active = false;
         foreach (LevelTrigger lt in levelTriggers)
         {
             // True if any level is triggered and still has unfired triggers.
             if(lt.Triggered() && !lt.Complete())
             {
-                b = true;
+                active = true;
             }
             
         }
 
-        return b;
+        return active;
 
     }
     public IEnumerator FinishRunningLevelTriggers()

@@ -38,8 +38,8 @@ public static class VectorExtensions
 	public static float XZDistance (this Vector3 a, Vector3 b)
 	{
 		float dx = a.x - b.x;
-		float dy = a.z - b.z;
-		return Mathf.Sqrt (dx * dx + dy * dy);
+		float dz = a.z - b.z;
+		return Mathf.Sqrt (dx * dx + dz * dz);
 	}
 
 	public static void LookDirFlat (this Transform t, Vector3 directionHint)
