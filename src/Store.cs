@@ -965,43 +965,43 @@ public class Store : MonoBehaviour
 			coinsTextFont[PlatformInt()].Label(no_vc_rect.CurrentRect, "Unable to complete transaction");
 		}
 		else{
-			Texture2D a_s = small_coins;
-			Texture2D b_s = medium_coins;
-			Texture2D c_s = large_coins;
-			Texture2D w = weaponinfinite;
-			Texture2D ao = ammoinfinite;
-			Texture2D wp = weaponadd;
+			Texture2D smallCoinsImage = small_coins;
+			Texture2D mediumCoinsImage = medium_coins;
+			Texture2D largeCoinsImage = large_coins;
+			Texture2D weaponInfiniteImage = weaponinfinite;
+			Texture2D ammoInfiniteImage = ammoinfinite;
+			Texture2D weaponAddImage = weaponadd;
 			
 			if(currentCoins == Static.MicroTransactions.coins[0])
 			{
-				a_s = small_coins_selected;
+				smallCoinsImage = small_coins_selected;
 			}
 			if(currentCoins == Static.MicroTransactions.coins[1])
 			{
-				b_s = medium_coins_selected;
+				mediumCoinsImage = medium_coins_selected;
 			}
 			if(currentCoins == Static.MicroTransactions.coins[2])
 			{
-				c_s = large_coins_selected;
+				largeCoinsImage = large_coins_selected;
 			}
 			if(currentCoins == Static.MicroTransactions.coins[3])
 			{
-				w = weaponadd_selected;
+				weaponInfiniteImage = weaponadd_selected;
 			}
 			if(currentCoins == Static.MicroTransactions.coins[4])
 			{
-				ao = ammoinfinite_selected;
+				ammoInfiniteImage = ammoinfinite_selected;
 			}
 			if(currentCoins == Static.MicroTransactions.coins[5])
 			{
-				wp = weaponadd_selected;
+				weaponAddImage = weaponadd_selected;
 			}
 			
 			
 			
-			GUI.DrawTexture( scr.CurrentRect, a_s );
-			GUI.DrawTexture( mcr.CurrentRect, b_s );
-			GUI.DrawTexture( lcr.CurrentRect, c_s );
+			GUI.DrawTexture( scr.CurrentRect, smallCoinsImage );
+			GUI.DrawTexture( mcr.CurrentRect, mediumCoinsImage );
+			GUI.DrawTexture( lcr.CurrentRect, largeCoinsImage );
 			coinsTextFont[PlatformInt()].Label(vctr.CurrentRect, buyTitle);
 			buyEquipFonts[PlatformInt()].Label(buyvc.CurrentRect, buyText);
 			
