@@ -313,13 +313,11 @@ public class LayoutContainer : MonoBehaviour
     
     public Coroutine AnimateIn(params string[] ids)
     {
-        var c = ids.Select(id => layout[id].State.AnimateIn())
+        return ids.Select(id => layout[id].State.AnimateIn())
             .RunParallel()
             .StartEffect(()=>SetEnabled(ids, true))
             .StartEffect(()=>Visible = true)
             .StartCoroutine(this);
-
-        return c;
     }
     public Coroutine AnimateButton(string id)
     {

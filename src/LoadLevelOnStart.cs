@@ -15,7 +15,7 @@ public class LoadLevelOnStart : MonoBehaviour
             {
                 var c = o as MonoBehaviour;
                 if(c!=null && c.transform.root.name != "Abstract")
-                    Destroy(((MonoBehaviour)o).gameObject);
+                    Destroy(c.gameObject);
             }
             var navigator = Static.GameNavigator;
             navigator.CurrentWorld = navigator.worlds.First(w => w.levels.Any(l => l.id == level)).id;

@@ -379,7 +379,7 @@ public class NicevilleOverworld : Overworld
 	
 	public void Clicked_Credits()
 	{
-		Clicked_Credits((InputEvent)null);
+		Clicked_Credits(null);
 	}
 	
 	public void Clicked_Credits(InputEvent e)

@@ -14,8 +14,7 @@ public class OpenMenu : MonoBehaviour
 	{
 		testMenu = GetComponent<LayoutContainer>();
 
-		var tapped = testMenu["Play Button"].Taps();
-		tapped.Consume(PlayButtonClicked);
+		testMenu["Play Button"].Taps().Consume(PlayButtonClicked);
 	}
 
 	void Update()

@@ -11,8 +11,7 @@ public class ProgressObjectHolder : MonoBehaviour {
             string starString = string.Concat("Star", s);
            
             if(star.name == starString){
-                Renderer RendererComponent = star.GetComponentInChildrenSafe<Renderer>();
-                RendererComponent.enabled = show;
+                star.GetComponentInChildrenSafe<Renderer>().enabled = show;
             }
         }
     }

@@ -70,8 +70,7 @@ public class TriggerBanks : MonoBehaviour
             var key = lt.levelName;
             // A level with no saved state gets a fresh zero count, so all its triggers are still
             // pending.
-            var v = triggerStates.GetTriggerState(key);
-            lt.triggerState = v;
+            lt.triggerState = triggerStates.GetTriggerState(key);
         }
     }
 
@@ -148,8 +147,7 @@ public class TriggerBanks : MonoBehaviour
     /// </summary>
     private string LevelTriggerKey(LevelProgress lp)
     {
-        var s = lp.id;
-        return s;
+        return lp.id;
     }
     private string LevelTriggerKey(LevelTrigger lt)
     {
