@@ -64,7 +64,7 @@ public class InputManager : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			Layer(0).OnNext(new InputEvent(InputEventType.BACKBUTTONANDROID, Normalise(Input.mousePosition)));
+			Layer((int)InputLayer.DEFAULT).OnNext(new InputEvent(InputEventType.BACKBUTTONANDROID, Normalise(Input.mousePosition)));
 		}
 
 		if (Input.touchCount > 0)

@@ -72,7 +72,7 @@ public class LayoutContainer : MonoBehaviour
                 return Observable.Never<InputEvent>();
             }
 
-            var events = Static.Input[data.layer + 100 * layout.layer + 1000] //region > layer > layout > specifc layout
+            var events = Static.Input[data.layer + 100 * layout.layer + (int)InputLayer.LAYOUT] //region > layer > layout > specifc layout
                                .Select(e => new { bare = e, tagged = Tag(e, key) })
                                .Select(a => new { pair = a, data = a.tagged.GetData<PageLayout.ImageData>() })
                                .Where(a => a.data != null)

@@ -14,7 +14,7 @@ public class LoadLevelOnStart : MonoBehaviour
             foreach(var o in FindObjectsOfType(typeof(MonoBehaviour)))
             {
                 var c = o as MonoBehaviour;
-                if(c!=null && c.transform.root.name != "Abstract")
+                if(c!=null && c.transform.root.name != Static.RootName)
                     Destroy(c.gameObject);
             }
             var navigator = Static.GameNavigator;

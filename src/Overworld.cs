@@ -52,7 +52,7 @@ public abstract class Overworld : MonoBehaviour
 	protected virtual void Awake()
 	{
 		extrasMenu = Static.InGameGUIs["ZWExtras"];
-		backKey = Static.Input[0].Where(e => e.Is(InputEventType.BACKBUTTONANDROID)).Consume(Clicked_AndroidBack);
+		backKey = Static.Input[(int)InputLayer.DEFAULT].Where(e => e.Is(InputEventType.BACKBUTTONANDROID)).Consume(Clicked_AndroidBack);
 		Static.Events.ShowMenuBtn += ShowMenuButton;
 	}
 

@@ -222,7 +222,7 @@ public class Store : MonoBehaviour
 		buttonstates.Add( store.layout["Button_1"].State );
 
 		equipmentManager.BuildEquipment();
-		HighLightSelected(5);
+		HighLightSelected((int)ItemType.AmmoPrimary);
 		SwitchItemSet(ItemType.AmmoPrimary);
 		curSelection = ItemType.AmmoPrimary;
 		useGUILayout = false;
