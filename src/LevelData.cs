@@ -96,7 +96,7 @@ public class LevelData : MonoBehaviour {
     windows = FindSceneObjectsOfType(typeof(Window)).Cast<Window>().ToList();
     zombieSpawner = this.GetComponentInChildrenSafe<ZombieSpawner>();
     
-    XoobisLevel level_data = (Static.CurrentLevel).level_data;
+    XoobisLevel level_data = Static.CurrentLevel.level_data;
     level_geometry = Generics.Duplicate(level_data.levelModel, level_data.levelModel.transform);
   
     GameObject pathMesh = Generics.Duplicate(level_data.pathMeshModel, level_data.pathMeshModel.transform);

@@ -98,7 +98,7 @@ public class Menu_Win_Screen : MonoBehaviour
 		if(Static.LevelData.GooManager.GooList.Count == 0) {
 			layout.layout["DirtPenaltyInput"].State.OverrideText = "0";
 		} else {
-			var penalty = (int)(Static.LevelData.GooManager.GooList.Count*100);
+			var penalty = Static.LevelData.GooManager.GooList.Count*100;
 			score -= penalty;
 			layout.layout["DirtPenaltyInput"].State.OverrideText = "-" + penalty;
 		}

@@ -23,7 +23,7 @@ public class PresentationScreen : MonoBehaviour
 			new MenuController.ButtonInfo(){position=4, button=MenuButton.Next, function=Clicked_Button_Next, closeBeforeAction=true}});
 
 		var item = Static.CurrentLevel.level_data;
-		layout.SetFrameTime("ItemImage", item.unlockableItemAnimationClip / (float)9 + 0.05f);
+		layout.SetFrameTime("ItemImage", item.unlockableItemAnimationClip / 9f + 0.05f);
 		layout.layout["CongratText"].State.OverrideText = "你已经获得了" + item.unlockableItemName;
 	}
 	
