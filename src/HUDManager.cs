@@ -384,7 +384,7 @@ public class HUDManager : MonoBehaviour {
 
     hud.SetEnabled("CleaningSurface", false);
 
-    disposables.Add(hud["CleaningSurface"].Drags().Select(e => e).Consume(Scrub));
+    disposables.Add(hud["CleaningSurface"].Drags().Consume(Scrub));
   }
 
   void Scrub(InputEvent e) {
