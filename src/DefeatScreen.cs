@@ -10,8 +10,7 @@ public class DefeatScreen : MonoBehaviour
 	{
 		var layout = Static.InGameGUIs["DefeatScreen"];
 
-		var tapped = layout["Continue"].Taps();
-		disposable = tapped.Consume(ResumeButtonClicked);
+		disposable = layout["Continue"].Taps().Consume(ResumeButtonClicked);
 	}
 
 	void OnDestroy()

@@ -255,8 +255,7 @@ public class HUDManager : MonoBehaviour {
     }
 
     // Set up the special move.
-    float special_time = (shotgun.timeUntilNextSpecialShotAvailable + 0.01f) / shotgun.specialReloadTime;
-    special_state.FrameTime = special_time;
+    special_state.FrameTime = (shotgun.timeUntilNextSpecialShotAvailable + 0.01f) / shotgun.specialReloadTime;
     special_counter_state.OverrideText = shotgun.specialBulletsAvailable.ToString();
     // Set up the other special move
     grenades_state.OverrideText = grenades.grenadesAvailable.ToString();

@@ -153,8 +153,7 @@ public class LevelData : MonoBehaviour {
 
   public Window NearestWindow(Target position) {
     nearest_pos = position;
-    Window nearest = windows.ArgMin(DistTo);
-    return nearest;
+    return windows.ArgMin(DistTo);
   }
   
   public bool IsEnemyInLineOfSight(Window w, Target lineOfSightTarget)

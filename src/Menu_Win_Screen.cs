@@ -65,8 +65,7 @@ public class Menu_Win_Screen : MonoBehaviour
 
 		// Enemies killed
 		{
-			var scoreContribution = Static.StatTracker.GetKillsScore();
-			score += scoreContribution;
+			score += Static.StatTracker.GetKillsScore();
 		}
 
 		// Star bonus

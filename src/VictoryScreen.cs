@@ -10,8 +10,7 @@ public class VictoryScreen : MonoBehaviour
 	{
 		var layout = Static.InGameGUIs["VictoryScreen"];
 
-		var tapped = layout["Continue"].Taps();
-		disposable = tapped.Consume(ResumeButtonClicked);
+		disposable = layout["Continue"].Taps().Consume(ResumeButtonClicked);
 	}
 
 	void OnDestroy()
