@@ -132,9 +132,9 @@ public class LevelData : MonoBehaviour {
   
     Generics.Duplicate(player_prefab, inside_marker);
     GameObject[] w = level_geometry.SearchByName(window);
-    // Each window marker gets a window prefab copy through mz, replacing the list found at the
+    // Each window marker gets a window prefab copy through PlaceWindow, replacing the list found at the
     // start of Awake.
-    windows = w.Select(mz).ToList();
+    windows = w.Select(PlaceWindow).ToList();
   
   
     inside_marker = level_geometry.SearchByName(playerSpawn).First().transform;
@@ -193,7 +193,7 @@ public class LevelData : MonoBehaviour {
     return nearest;
   }
 
-  Window mz(GameObject w) {
+  Window PlaceWindow(GameObject w) {
     return Generics.Duplicate(window_prefab, w.transform);
   }
 }

@@ -5,7 +5,7 @@ using System;
 public class Menu_Win_Screen : MonoBehaviour
 {
 	bool levelWasComplete = false;
-	LevelProgress levelData;
+	LevelProgress levelProgress;
 
 	List<IDisposable> disposables = new List<IDisposable>();
 
@@ -49,10 +49,10 @@ public class Menu_Win_Screen : MonoBehaviour
 
 		var starType = GameProgress.GetStarType();
 
-		levelData = Static.GameProgress.CurrentLevelProgress();
-		levelWasComplete = levelData.storyComplete;
-		NightStats nightPlayed = levelData.nights[levelData.currentNightIndex];
-		Static.GameProgress.HandleLevelEnd(levelData, starType);
+		levelProgress = Static.GameProgress.CurrentLevelProgress();
+		levelWasComplete = levelProgress.storyComplete;
+		NightStats nightPlayed = levelProgress.nights[levelProgress.currentNightIndex];
+		Static.GameProgress.HandleLevelEnd(levelProgress, starType);
 		
 		if(Static.GameNavigator.CurrentLevel == "zwendgame")
 		{
@@ -146,7 +146,7 @@ public class Menu_Win_Screen : MonoBehaviour
 	void RestartButtonClicked(InputEvent e)
 	{
 		Static.Events.LevelExited.OnNext(LevelExitType.RestartFromWin);
-		levelData.RestartLevel(levelWasComplete);
+		levelProgress.RestartLevel(levelWasComplete);
 		Static.InGameGUIs["Menu_Win"].Visible = false;
 		Static.Loader.LoadLevel();
 	}
