@@ -10,7 +10,7 @@ public class DefeatScreen : MonoBehaviour
 	{
 		var layout = Static.InGameGUIs["DefeatScreen"];
 
-		disposable = layout["Continue"].Taps().Consume(ResumeButtonClicked);
+		disposable = layout["Continue"].Taps().Consume(ContinueButtonClicked);
 	}
 
 	void OnDestroy()
@@ -21,7 +21,7 @@ public class DefeatScreen : MonoBehaviour
 		}
 	}
 	
-	void ResumeButtonClicked(InputEvent e)
+	void ContinueButtonClicked(InputEvent e)
 	{
 		Application.LoadLevel("nicevilleworld");
 	}
