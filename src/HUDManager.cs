@@ -122,12 +122,12 @@ public class HUDManager : MonoBehaviour {
   /// registrant.
   /// </summary>
   public void RegisterButton(IHUDRegistrant registrant, string buttonName, bool captureAction=true) {
-    var e = new ButtonData(registrant, buttonName);
-    buttonInfos.Add(e);
+    var button = new ButtonData(registrant, buttonName);
+    buttonInfos.Add(button);
     if (!captureAction) {
       return;
     }
-    disposables.Add(hud[buttonName].Taps().Consume(e.Use));
+    disposables.Add(hud[buttonName].Taps().Consume(button.Use));
   }
 
   List<IDisposable> disposables = new List<IDisposable>();
