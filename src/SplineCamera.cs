@@ -71,7 +71,7 @@ public class SplineCamera : MonoBehaviour {
 		Path p = this[path];
 		followingPath = true;
 		float amount = 0.0f;
-		Quaternion starRot = transform.rotation;
+		Quaternion fromRotation = transform.rotation;
 		while (amount < 1f) {
 			amount += Time.deltaTime * speedUp;
 			// amount runs from 0 to 1 in about 1/speedUp seconds, and SmoothStep maps it to spline
@@ -80,7 +80,7 @@ public class SplineCamera : MonoBehaviour {
 			Quaternion newFace = Quaternion.LookRotation(lookAtTarget.position - transform.position);
 			// Doubling amount finishes the turn halfway along the path: at amount 0.25, SmoothStep
 			// gives 0.5.
-			transform.rotation = Quaternion.Slerp(starRot, newFace, Mathf.SmoothStep(0, 1, amount * 2));
+			transform.rotation = Quaternion.Slerp(fromRotation, newFace, Mathf.SmoothStep(0, 1, amount * 2));
 			yield return 1;
 		}
 		followingPath = false;

@@ -82,9 +82,9 @@ public class TrackingCamera : MonoBehaviour {
 		targetCamera = incomingCamera;
 		//This set the transform to look at a target; most camera attach a target to the static camera
 		// 	and the panning targets are set to chuck, so we use this here.
-		StaticCamera newCamera = targetCamera.GetComponent<StaticCamera>();
-		if(newCamera != null) {
-			lookAtTarget = newCamera.Target;
+		StaticCamera staticCamera = targetCamera.GetComponent<StaticCamera>();
+		if(staticCamera != null) {
+			lookAtTarget = staticCamera.Target;
 		} 
 	}
 	
@@ -115,17 +115,17 @@ public class TrackingCamera : MonoBehaviour {
 	/// </summary>
 	public void MoveInstantlyToCamera(Camera camera)
 	{
-		StaticCamera newCamera = camera.GetComponent<StaticCamera>();
+		StaticCamera staticCamera = camera.GetComponent<StaticCamera>();
 		PanningCamera panningCamera = camera.GetComponent<PanningCamera>();
 		
-		if ((newCamera == null && panningCamera == null) || (panningCamera != null && newCamera != null))
+		if ((staticCamera == null && panningCamera == null) || (panningCamera != null && staticCamera != null))
 		{
 			Debug.LogError("Your camera is not set up properly for the tracking system ");	
 		}
 		
-		if (newCamera != null) 
+		if (staticCamera != null) 
 		{
-			lookAtTarget = newCamera.Target;
+			lookAtTarget = staticCamera.Target;
 		}   else
 		{
 			lookAtTarget = panningCamera.Target;
