@@ -136,7 +136,7 @@ public class NavMeshNavigation : Navigation {
 
 		if (triID != destID)
 		{
-			NavTriangle endpoint = CurNavMesh.GetTriangleWithID(triID);
+			NavTriangle currentTri = CurNavMesh.GetTriangleWithID(triID);
 			
 			// the next triangle in the path
 			int nextTriID = CurNavMesh.LookupNextTriangleAlongPath(triID, destID);
@@ -147,7 +147,7 @@ public class NavMeshNavigation : Navigation {
 
             Debug.DrawLine(transform.position, CurNavMesh.GetTriangleWithID(nextTriID).GetCenter(radius), Color.green);
 			// get the shared edge of these two triangles
-			if (endpoint.SharedCorners(nextTriID, edgePoints) == null)
+			if (currentTri.SharedCorners(nextTriID, edgePoints) == null)
 			{
 				Debug.LogError("no shared edges");
 			}
@@ -188,8 +188,8 @@ public class NavMeshNavigation : Navigation {
 					}
 					
 				}
-				bool ref00 = false;
-				bool ref01 = false;
+				bool pastCurVert = false;
+				bool pastNextVert = false;
 				
 				bool placed = false;
 				// Push in from the edge's ends while the point lies outside the shared edge.
@@ -197,26 +197,26 @@ public class NavMeshNavigation : Navigation {
 				{
 					if ( curvert.XZDistance(closestPoint) < tolerance || Vector3.Dot(nextvert-curvert, closestPoint-curvert)<0) 
 					{
-						ref00 = true;
+						pastCurVert = true;
 					}
 					
 					if ( nextvert.XZDistance(closestPoint) < tolerance || Vector3.Dot(curvert-nextvert, closestPoint-nextvert)<0) 
 					{
-						ref01 = true;
+						pastNextVert = true;
 					}
 					
-	                if (ref00 && ref01)
+	                if (pastCurVert && pastNextVert)
 	                {
 	                    closestPoint = Vector3.Lerp(curvert, nextvert, 0.5f);
 	                }
-	                else if (ref00 && !placed)
+	                else if (pastCurVert && !placed)
 	                {
 	                    closestPoint = curvert + (nextvert-curvert).normalized * tolerance;
 
 	                    placed = true;
 	                    continue;
 	                }
-	                else if(ref01 && !placed)
+	                else if(pastNextVert && !placed)
 	                {
 	                    closestPoint = nextvert + (curvert-nextvert).normalized * tolerance;
 	                    placed = true;
@@ -236,7 +236,7 @@ public class NavMeshNavigation : Navigation {
                 }
                 else
                 {
-                    float sector = Mathf.Sign(Vector3.Dot(plane.normal,closestPoint-endpoint.Center));
+                    float sector = Mathf.Sign(Vector3.Dot(plane.normal,closestPoint-currentTri.Center));
                     target += plane.normal*0.01f*sector;
                 }
             }
