@@ -86,11 +86,11 @@ public class ChargeWindow : AutoItem
 		if (!scuffing_state.SwitchTo())
 			yield break;
 
-		AnimationEvents stub = transform.root.GetComponentInChildrenSafe<AnimationEvents>();
-		stub.transform.GetComponentInChildrenSafe<AnimationAccessor>().transform.LookAt(window.OutsideTargetObject.transform.position);
+		AnimationEvents events = transform.root.GetComponentInChildrenSafe<AnimationEvents>();
+		events.transform.GetComponentInChildrenSafe<AnimationAccessor>().transform.LookAt(window.OutsideTargetObject.transform.position);
 		doneCharging = false;
 		var clip = transform.root.GetComponentInChildrenSafe<AnimationAccessor>().animation["precharge"].clip;
-		stub.Play(clip.name, new Tuple<System.Action, float>(DoneCharging, clip.length));
+		events.Play(clip.name, new Tuple<System.Action, float>(DoneCharging, clip.length));
 
 		while (!doneCharging)
 			yield return null; // wait...
