@@ -16,13 +16,12 @@ public class DebuffState : MonoBehaviour {
     private void Awake()
     {
         state = GetComponent<StateMachineState>();
-        Transform t = transform.parent;
         // The children of the parent transform include this object, so this state ends up in its
         // own canEnterFrom.
         List<StateMachineState> states = new List<StateMachineState>();
-        foreach (Transform tt in t)
+        foreach (Transform child in transform.parent)
         {
-           var childState = tt.GetComponent<StateMachineState>();
+           var childState = child.GetComponent<StateMachineState>();
            if (childState != null)
            {
                states.Add(childState);
@@ -31,19 +30,19 @@ public class DebuffState : MonoBehaviour {
         }
         // Copies the default state's list into an array one slot longer, with this state last. For
         // example, a list of 3 becomes 4, with this state at index 3.
-        StateMachineState[] sts = new StateMachineState[state.Parent.defaultState.canEnterFrom.Length + 1];
+        StateMachineState[] enterFrom = new StateMachineState[state.Parent.defaultState.canEnterFrom.Length + 1];
         for (int i = 0; i < state.Parent.defaultState.canEnterFrom.Length + 1; i++)
         {
             if (i == state.Parent.defaultState.canEnterFrom.Length)
             {
-                sts[i] = state;
+                enterFrom[i] = state;
             }
             else
             {
-                sts[i] = state.Parent.defaultState.canEnterFrom[i];
+                enterFrom[i] = state.Parent.defaultState.canEnterFrom[i];
             }
         }
-        state.Parent.defaultState.canEnterFrom = sts;
+        state.Parent.defaultState.canEnterFrom = enterFrom;
         state.canEnterFrom = states.ToArray();
         state.Enter += Enter;
 
@@ -53,9 +52,9 @@ public class DebuffState : MonoBehaviour {
        
     }
 
-    public bool SwitchToIfValid(DebuffType type, MonoBehaviour t)
+    public bool SwitchToIfValid(DebuffType type, MonoBehaviour source)
     {
-        debuffSource = t;
+        debuffSource = source;
 
         var validDebuff = DebuffSwitch(type);
         if (validDebuff)
