@@ -40,11 +40,11 @@ public class SpawnWave : ScriptableObject, IEnumerable<int>
 	{
 		var bag = new List<int>();
 		
-		foreach (var type in quantities)
+		foreach (var item in quantities)
         {
-            var qq = type.quantity;
-			while (qq-->0)
-				bag.Add(type.type_index);
+            var count = item.quantity;
+			while (count-->0)
+				bag.Add(item.type_index);
 			
 		}
 		return bag.RandomBag().Take(total_zombies).GetEnumerator();
