@@ -57,15 +57,15 @@ public class ProjectileAttack : MonoBehaviour
         FXHolder fx = bag.Value;
         Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.up);
         rotation *= Quaternion.LookRotation(health.transform.position - transform.position);
-        GameObject prefab = Generics.Duplicate(fx.projectile, transform.position, rotation);
+        GameObject shot = Generics.Duplicate(fx.projectile, transform.position, rotation);
 
-        EnemyBullet bullet = prefab.GetComponent<EnemyBullet>();
+        EnemyBullet bullet = shot.GetComponent<EnemyBullet>();
         if (bullet)
         {
             bullet.nav_hint = nav.current_tri_hint;
 
-            Enemy type = transform.root.GetComponentSafe<Enemy>();
-            bullet.enemy_type = type.spawnType;
+            Enemy enemy = transform.root.GetComponentSafe<Enemy>();
+            bullet.enemy_type = enemy.spawnType;
         }
     }
 
