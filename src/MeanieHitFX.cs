@@ -19,7 +19,7 @@ public class MeanieHitFX : MonoBehaviour {
   
   IEnumerator Hit()
   {
-    Static.SoundMaster.PlaySFX((transform.root.GetComponent<Enemy>().spawnType.audioPackage.attackSpecial).RandomElement());
+    Static.SoundMaster.PlaySFX(transform.root.GetComponent<Enemy>().spawnType.audioPackage.attackSpecial.RandomElement());
 
     Static.ScreenFlash.Flash();
     Static.CameraShake.Shake();

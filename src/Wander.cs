@@ -53,7 +53,7 @@ public class Wander : AutoItem {
 		
 		// Move towards this position
 		float startTime = Time.time; 
-		while((transform.position).XZDistance(position) > movement.radius && (Time.time - startTime) < timetoSucceed) {			
+		while(transform.position.XZDistance(position) > movement.radius && (Time.time - startTime) < timetoSucceed) {			
 			movement.Target = position;
 			
 			yield return null;
