@@ -29,27 +29,27 @@ public class ZombieDebuffer : MonoBehaviour
 	{
 		while(incomingZombies.Count > 0)
 		{
-			var victim = incomingZombies.Dequeue();
-			if (inCoroutines.Contains(victim.victim))
+			var debuff = incomingZombies.Dequeue();
+			if (inCoroutines.Contains(debuff.victim))
 				Debug.LogWarning(" This should not happen at this time. ");
-			inCoroutines.Add(victim.victim);
-			if(victim.type == BulletType.Alt_Frost)
+			inCoroutines.Add(debuff.victim);
+			if(debuff.type == BulletType.Alt_Frost)
 			{
-				CancelFire(victim);
-				StartCoroutine(FrostDebuff(victim.victim, victim.debuffSource));
+				CancelFire(debuff);
+				StartCoroutine(FrostDebuff(debuff.victim, debuff.debuffSource));
 			}
-			else if (victim.type == BulletType.Alt_Medusa) 
+			else if (debuff.type == BulletType.Alt_Medusa) 
 			{
-				CancelFire(victim);
-				StartCoroutine(MedusaDebuff(victim.victim, victim.debuffSource));
+				CancelFire(debuff);
+				StartCoroutine(MedusaDebuff(debuff.victim, debuff.debuffSource));
 			}
-			else if (victim.type == BulletType.Alt_Slowmo) 
+			else if (debuff.type == BulletType.Alt_Slowmo) 
 			{
-				StartCoroutine(SlowmoDebuff(victim.victim, victim.debuffSource));
+				StartCoroutine(SlowmoDebuff(debuff.victim, debuff.debuffSource));
 			}
-			else if (victim.type == BulletType.Alt_FleshEater)
+			else if (debuff.type == BulletType.Alt_FleshEater)
 			{
-				StartCoroutine(FleshEaterDebuff(victim.victim, victim.debuffSource, victim.deathPrefab));
+				StartCoroutine(FleshEaterDebuff(debuff.victim, debuff.debuffSource, debuff.deathPrefab));
 			}
 		}
 		
@@ -58,9 +58,9 @@ public class ZombieDebuffer : MonoBehaviour
 				inCoroutines.Remove(inCoroutines[i]);
 	}
 
-	private void CancelFire(DebuffVictim victim)
+	private void CancelFire(DebuffVictim debuff)
 	{
-		LightOnFire burners = victim.victim.GetComponent<LightOnFire>();
+		LightOnFire burners = debuff.victim.GetComponent<LightOnFire>();
 		if (burners != null)
 			burners.enabled = false;
 	}
