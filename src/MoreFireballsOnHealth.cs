@@ -5,16 +5,16 @@ using System.Collections.Generic;
 public class MoreFireballsOnHealth : MonoBehaviour
 {
 	public List<int> tiers;
-	HealthTiers tier;
+	HealthTiers healthTiers;
 	ProjectileAttack projectiles;
 	void Start()
 	{
-		tier = transform.root.GetComponent<HealthTiers>();
+		healthTiers = transform.root.GetComponent<HealthTiers>();
 		projectiles = GetComponent<ProjectileAttack>();
 	}
 
 	void Update()
 	{
-		projectiles.projectiles = tiers[tier.Tier];
+		projectiles.projectiles = tiers[healthTiers.Tier];
 	}
 }

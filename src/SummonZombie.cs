@@ -17,11 +17,11 @@ public class SummonZombie : MonoBehaviour {
 	// Total spawns alive. Pursue these till dead
 	List<GameObject> spawned = new List<GameObject>();
 
-	HealthTiers tier;
+	HealthTiers healthTiers;
 	
 	// Use this for initialization
 	void Start () {
-		tier = transform.root.GetComponent<HealthTiers>();
+		healthTiers = transform.root.GetComponent<HealthTiers>();
 		WeaponAnimation anim = GetComponent<WeaponAnimation>();
 		anim.Hit += OnHit;
 		
@@ -41,7 +41,7 @@ public class SummonZombie : MonoBehaviour {
 		spawned.Clear();
 
 		// Get spawn types
-		IEnumerable<SpawnType> spawns = waves[tier.Tier].Select(index => Static.LevelData.ZombieSpawner.spawnData.SpawnTypes[index]).Take(Mathf.Min(spawn_points.Length, waves[tier.Tier].max_zombies_on_screen));
+		IEnumerable<SpawnType> spawns = waves[healthTiers.Tier].Select(index => Static.LevelData.ZombieSpawner.spawnData.SpawnTypes[index]).Take(Mathf.Min(spawn_points.Length, waves[healthTiers.Tier].max_zombies_on_screen));
 		
 		// Index spawn location
 		int i = 0;

@@ -9,10 +9,10 @@ using UnityEngine;
 /// </summary>
 public class SuppressOnHealth : MonoBehaviour {
 	public bool[] tiers;
-	HealthTiers tier;
+	HealthTiers healthTiers;
 	void Start () {
-		tier = transform.root.GetComponent<HealthTiers>();
+		healthTiers = transform.root.GetComponent<HealthTiers>();
 		AutoItem item = GetComponent<AutoItem>();
-		item.CanUseModifiers += delegate() { return tiers[tier.Tier]; };
+		item.CanUseModifiers += delegate() { return tiers[healthTiers.Tier]; };
 	}
 }
