@@ -31,8 +31,8 @@ public class WinOnDeath : MonoBehaviour {
 		}
 
 
-		ZombieKingDeathSequence deathSequence2 = this.deathSequence.Duplicate<ZombieKingDeathSequence>();
-		deathSequence2.zombieKing = this.transform;
-		deathSequence2.StartCoroutine(deathSequence2.WaitAndDie());
+		ZombieKingDeathSequence sequence = this.deathSequence.Duplicate<ZombieKingDeathSequence>();
+		sequence.zombieKing = this.transform;
+		sequence.StartCoroutine(sequence.WaitAndDie());
 	}
 }
