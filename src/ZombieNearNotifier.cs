@@ -17,8 +17,7 @@ public class ZombieNearNotifier : MonoBehaviour {
 	void Update () {
 		var zombies = spawner.Zombies.Where(z => z && z.transform.position.magnitude < minDistance);
 		foreach (var z in zombies) {
-			var stype = z.GetComponent<Enemy>().spawnType;
-			viewer.StartAnimating(stype);
+			viewer.StartAnimating(z.GetComponent<Enemy>().spawnType);
 			Static.Events.ZombieNearHouse.OnNext(z.GetComponent<Enemy>());
 		}
 	}
