@@ -363,7 +363,7 @@ public class HUDManager : MonoBehaviour {
     disposables.Add(hud["Health"].Taps().Consume(RestoreHealth));
     disposables.Add(hud["Clock"].Taps().Consume(SpeedTime));
 
-    disposables.Add(Static.Input[0].Where(e => e.Is(InputEventType.BACKBUTTONANDROID)).Consume(Pause));
+    disposables.Add(Static.Input[(int)InputLayer.DEFAULT].Where(e => e.Is(InputEventType.BACKBUTTONANDROID)).Consume(Pause));
 
     clock_state = hud.layout["Clock"].State;
     plank_state = hud.layout["NumPlanks"].State;
