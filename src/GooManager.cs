@@ -23,8 +23,7 @@ public class GooManager : MonoBehaviour {
 
   public Goo NearestGoo(Target position) {
     nearest_pos = position;
-    Goo nearest = gooList.ArgMin(DistTo);
-    return nearest;
+    return gooList.ArgMin(DistTo);
   }
 
   public bool GooExistsInside() {

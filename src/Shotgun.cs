@@ -224,8 +224,7 @@ public class Shotgun : UsableItem,IHUDRegistrant {
 	}
 	
 	public bool CanUse(Target target) {
-		Enemy e = target.GetComponent<Enemy>();
-		return e;
+		return target.GetComponent<Enemy>();
 	}
 	
 	void CancelMove() {
